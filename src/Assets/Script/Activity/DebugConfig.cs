@@ -1,0 +1,4 @@
+public class DebugConfig
+{
+    public const bool isDebug = true;
+}

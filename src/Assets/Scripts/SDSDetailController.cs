@@ -1,0 +1,389 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Boomlagoon.JSON;
+using DG.Tweening;
+using Mono.Data.Sqlite;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class SDSDetailController : MonoBehaviour
+{
+	public const int ROUTE_DETAIL = 1;
+	public const int ROUTE_CARD_ON = 2;
+	public const int ROUTE_CARD_ZR = 3;
+	public const int ROUTE_CARD_SDS = 4;
+	public static SDSDetailController _instance;
+
+	public int route;
+
+	public Button close;
+
+	public Text sdsName;
+	public Image role_bg;
+	public Image role_border;
+	public Image role_face;
+	public Image[] stars;
+	public Slider lv;
+	public Text lv_num;
+	public Text damage;
+	public Text xyz;
+	public Text description;
+	public Text quality;
+	public Text extra;
+	public Text exp;
+	public Text coin;
+	public Button update;
+	public Button improve;
+
+	public Button change;
+
+	public GameObject goder;
+
+	public GameObject updateFab;
+	public GameObject improveFab;
+	public GameObject changeFab;
+
+	public GameObject saleFab;
+
+	private BeanRole tempRole;
+
+	public static SDSDetailController GetInstance()
+	{
+		return SDSDetailController._instance;
+	}
+
+	public void SetData(int route, BeanRole role)
+	{
+		this.route = route;
+		base.StartCoroutine(this.RefreshView(role));
+	}
+
+	private void Awake()
+	{
+		SDSDetailController._instance = this;
+	}
+
+	private void ShowCardDetail(BeanRole role)
+	{
+		this.tempRole = role;
+		this.sdsName.text = role.Name;
+		this.role_bg.sprite = Utils.LoadSprite(Consts.CARD_BG(role.Type));
+		this.role_border.sprite = Utils.LoadSprite(Consts.CARD_BG_0(role.Type));
+		this.role_face.sprite = Utils.LoadSprite(Consts.CARD_ROLE_BODY(role.Id));
+		this.goder.SetActive(role.Star >= 5);
+		Utils.ShowStars(this.stars, role.Star);
+		this.lv.maxValue = (float)(role.Lv * role.Lv * 20);
+		this.lv.value = (float)role.Exp;
+		this.lv_num.text = "LV " + role.Lv;
+		int[] array = Data.RoleData(role, null, null, false);
+		this.damage.text = string.Format("{0}最小值{1} 最大值 {2}", Consts.TEXT_RICH_COLOR("战斗力:", "#FF0000"), array[0] + string.Empty, array[1] + string.Empty);
+		this.xyz.text = string.Format("{0}{1}% 爆 {2}%伤", Consts.TEXT_RICH_COLOR("小宇宙:", "#FF0000"), ((float)array[2] / 10f).ToString("0.0"), ((float)array[3] / 10f).ToString("0.0"));
+		this.description.text = role.Detail;
+		this.quality.text = "卡牌品质 " + role.Quality_curr;
+		string text = string.Format("{0}{1}", Utils.getTitle(role.Cloth_content), Utils.getContent(role.Cloth_content));
+		string text2 = string.Empty;
+		if (!string.IsNullOrEmpty(role.Skill))
+		{
+			text2 = string.Format("{0}{1}({2}级)", Utils.getTitle(role.Skill), Utils.getContent(role.Skill), role.Skill_lv);
+		}
+		string text3 = string.Empty;
+		string text4 = string.Empty;
+		string text5 = string.Empty;
+		string text6 = string.Empty;
+		string text7 = string.Empty;
+		string text8 = string.Empty;
+		string text9 = string.Empty;
+		if (!string.IsNullOrEmpty(role.Part_who_1))
+		{
+			text3 = string.Format("{0}{1}", Utils.getTitle(role.Part_what_1), Utils.getContent(role.Part_what_1));
+		}
+		if (!string.IsNullOrEmpty(role.Part_who_2))
+		{
+			text4 = string.Format("{0}{1}", Utils.getTitle(role.Part_what_2), Utils.getContent(role.Part_what_2));
+		}
+		if (this.tempRole.Equipe > 0)
+		{
+			foreach (BeanSy current in SyManager.ArrayTeam)
+			{
+				if (current.Equipe == this.tempRole.Equipe)
+				{
+					text = Consts.TEXT_RICH_COLOR(text, "#FF0000");
+					break;
+				}
+			}
+			if (Data.IsPartMatch1(this.tempRole))
+			{
+				text3 = Consts.TEXT_RICH_COLOR(text3, "#FF0000");
+			}
+			if (Data.IsPartMatch2(this.tempRole))
+			{
+				text4 = Consts.TEXT_RICH_COLOR(text4, "#FF0000");
+			}
+		}
+		if (this.tempRole.Star > 0 && this.tempRole.Feel_6_rate > 0)
+		{
+			text5 = Consts.TEXT_RICH_COLOR(Utils.ParseFeel(0, this.tempRole.Feel_6_rate, this.tempRole.Feel_6_who, this.tempRole.Feel_6_what, this.tempRole.Feel_6_how), "#008B8B");
+		}
+		if (this.tempRole.Star > 1 && this.tempRole.Feel_7_rate > 0)
+		{
+			text6 = Consts.TEXT_RICH_COLOR(Utils.ParseFeel(1, this.tempRole.Feel_7_rate, this.tempRole.Feel_7_who, this.tempRole.Feel_7_what, this.tempRole.Feel_7_how), "#C0C0C0");
+		}
+		if (this.tempRole.Star > 2 && this.tempRole.Feel_8_rate > 0)
+		{
+			text7 = Consts.TEXT_RICH_COLOR(Utils.ParseFeel(2, this.tempRole.Feel_8_rate, this.tempRole.Feel_8_who, this.tempRole.Feel_8_what, this.tempRole.Feel_8_how), "#DAA520");
+		}
+		if (this.tempRole.Star > 3 && this.tempRole.Type > 2)
+		{
+			text8 = Consts.TEXT_RICH_COLOR("【第九感】必杀技爆发率提高3倍", "#9370DB");
+		}
+		if (this.tempRole.Star > 4 && this.tempRole.Type > 2)
+		{
+			text9 = Consts.TEXT_RICH_COLOR("【圣衣觉醒】人物和圣衣战力各提升50%", "#FF0000");
+		}
+		this.extra.text = ((!string.IsNullOrEmpty(text)) ? (text + "\n") : string.Empty) + ((!string.IsNullOrEmpty(text2)) ? (text2 + "\n") : string.Empty) + ((!string.IsNullOrEmpty(text3)) ? (text3 + "\n") : string.Empty) + ((!string.IsNullOrEmpty(text4)) ? (text4 + "\n") : string.Empty) + ((!string.IsNullOrEmpty(text5)) ? (text5 + "\n") : string.Empty) + ((!string.IsNullOrEmpty(text6)) ? (text6 + "\n") : string.Empty) + ((!string.IsNullOrEmpty(text7)) ? (text7 + "\n") : string.Empty) + ((!string.IsNullOrEmpty(text8)) ? (text8 + "\n") : string.Empty) + ((!string.IsNullOrEmpty(text9)) ? text9 : string.Empty);
+		this.coin.text = role.Coin_now + string.Empty;
+		this.exp.text = role.Exp_now + string.Empty;
+		this.update.onClick.RemoveAllListeners();
+		this.improve.onClick.RemoveAllListeners();
+		this.change.onClick.RemoveAllListeners();
+		switch (this.route)
+		{
+		case 1:
+			this.update.gameObject.SetActive(false);
+			this.improve.gameObject.SetActive(false);
+			this.change.gameObject.SetActive(false);
+			break;
+		case 2:
+			this.update.gameObject.SetActive(true);
+			this.improve.gameObject.SetActive(true);
+			this.change.gameObject.SetActive(true);
+			this.change.image.sprite = Utils.LoadSprite("cardImage/button_battle");
+			this.update.onClick.AddListener(delegate
+			{
+				this.OnUpdateClick();
+			});
+			this.improve.onClick.AddListener(delegate
+			{
+				this.OnImproveClick();
+			});
+			this.change.onClick.AddListener(delegate
+			{
+				this.OnSureClick();
+			});
+			break;
+		case 3:
+			this.update.gameObject.SetActive(true);
+			this.improve.gameObject.SetActive(true);
+			this.change.image.sprite = Utils.LoadSprite("cardImage/button_detail_change");
+			this.update.onClick.AddListener(delegate
+			{
+				this.OnUpdateClick();
+			});
+			this.improve.onClick.AddListener(delegate
+			{
+				this.OnImproveClick();
+			});
+			this.change.onClick.AddListener(delegate
+			{
+				this.OnChangeClick();
+			});
+			this.change.gameObject.SetActive(true);
+			break;
+		case 4:
+			this.update.gameObject.SetActive(true);
+			this.improve.gameObject.SetActive(true);
+			this.change.gameObject.SetActive(true);
+			if (role.Equipe > 0)
+			{
+				this.change.image.sprite = Utils.LoadSprite("cardImage/button_detail_change");
+				ValueTemp.Position = role.Equipe - 1;
+				this.change.onClick.AddListener(delegate
+				{
+					this.OnChangeClick();
+				});
+			}
+			else
+			{
+				this.change.image.sprite = Utils.LoadSprite("cardImage/button_sale");
+				this.change.onClick.AddListener(delegate
+				{
+					this.OnSaleClick();
+				});
+			}
+			this.update.onClick.AddListener(delegate
+			{
+				this.OnUpdateClick();
+			});
+			this.improve.onClick.AddListener(delegate
+			{
+				this.OnImproveClick();
+			});
+			break;
+		}
+	}
+
+	private void OnUpdateClick()
+	{
+		Debug.Log("sds detail onUpdateClick");
+		if (this.tempRole == null)
+		{
+			return;
+		}
+		MaskController.Get().Menu4 = true;
+		this.updateFab.SetActive(true);
+		SdsUpdateController.Get().SetData(this.tempRole);
+		Waiter.FLAG_REFRESH_UPDATE_SDS = true;
+	}
+
+	public void OnImproveClick()
+	{
+		Debug.Log("sds detail OnImproveClick");
+		MaskController.Get().Menu4 = true;
+		this.improveFab.SetActive(true);
+		SdsImproveController.Get().SetData(this.tempRole);
+		Waiter.FLAG_REFRESH_IMPROVE_SDS = true;
+	}
+
+	public void OnChangeClick()
+	{
+		Debug.Log("sds detail OnChangeClick");
+		MaskController.Get().Menu3 = false;
+		MaskController.Get().Menu2 = true;
+		base.gameObject.SetActive(false);
+		this.changeFab.SetActive(true);
+		Waiter.FLAG_REFRESH_ON_SDS = true;
+	}
+
+	public void OnSureClick()
+	{
+		Debug.Log("sds detail OnSureClick");
+		foreach (BeanRole current in RoleManager.ArrayOn)
+		{
+			if (current.Type == 4 && current.Id == this.tempRole.Id && current.Role_base == 1)
+			{
+				Tip.Get().Show(string.Empty, "相同紫卡圣斗士只能上一张", null, null);
+				return;
+			}
+		}
+		for (int i = 0; i < RoleManager.ArrayOn.Count; i++)
+		{
+			BeanRole beanRole = RoleManager.ArrayOn[i];
+			if (beanRole.Equipe == ValueTemp.Position + 1)
+			{
+				beanRole.Equipe = 0;
+				RoleManager.ArrayFree.Add(beanRole);
+				RoleManager.ArrayOn.Remove(beanRole);
+				DBManager.Get().GetDB(BeanPlayer.NameDB).ExecuteUpdate(SqliteCmd.SQL_UPDATE_SDS_INFO("equipe=0", beanRole.Guid));
+				break;
+			}
+		}
+		this.tempRole.Equipe = ValueTemp.Position + 1;
+		DBManager.Get().GetDB(BeanPlayer.NameDB).ExecuteUpdate(SqliteCmd.SQL_UPDATE_SDS_INFO("equipe=" + this.tempRole.Equipe, this.tempRole.Guid));
+		DBManager.Get().Disconnect(false);
+		RoleManager.ArrayFree.Remove(this.tempRole);
+		RoleManager.ArrayOn.Add(this.tempRole);
+		RoleManager.ArrayOn.Sort(new Comparison<BeanRole>(SdsComparer.sortSdsOn));
+		RoleManager.ArrayFree.Sort(new Comparison<BeanRole>(SdsComparer.sortSds));
+		Waiter.FLAG_REFRESH_CARD_SDS = true;
+		Waiter.FLAG_REFRESH_CARD_ZR = true;
+		Waiter.FLAG_REFRESH_ON_SDS = true;
+		Waiter.FLAG_REFRESH_UPDATE_SDS = true;
+		Waiter.FLAG_REFRESH_MAIN_TEAM = true;
+		Waiter.FLAG_REFRESH_PLAYER = true;
+		Waiter.FLAG_REFRESH_PLAYER_WITH_DAMAGE = true;
+		base.gameObject.SetActive(false);
+	}
+
+	public void OnSaleClick()
+	{
+		Debug.Log("sds detail OnSaleClick");
+		if (RoleManager.ArrayFree.Count <= 1 && RoleManager.ArrayOn.Count == 0)
+		{
+			Tip.Get().Show(null, "再出售你就没有可以战斗的伙伴啦！~", null, null);
+			return;
+		}
+		if (this.tempRole.Type > 3 && this.tempRole.Role_base == 1)
+		{
+			Tip.Get().Show("提示", "确认要出售该卡牌吗？", null, delegate
+			{
+				this.Sale();
+			});
+		}
+		else
+		{
+			this.Sale();
+		}
+	}
+
+	private void Sale()
+	{
+		BeanPlayer.Coins += this.tempRole.Coin_now;
+		if (BeanPlayer.Coins > 999999999L)
+		{
+			BeanPlayer.Coins = 999999999L;
+		}
+		try
+		{
+			int num = 0;
+			if (this.tempRole.Type == 3 && this.tempRole.Role_base == 1)
+			{
+				num = (int)(Mathf.Pow(2f, (float)this.tempRole.Star) * UnityEngine.Random.Range(15, 26));
+			}
+			else if (this.tempRole.Type == 4 && this.tempRole.Role_base == 1)
+			{
+				if (this.tempRole.Star == 5)
+				{
+					num = int.Parse(this.tempRole.Cost) / 10 * 4 + 32 * UnityEngine.Random.Range(15, 26);
+				}
+				else if (this.tempRole.Star == 4)
+				{
+					num = int.Parse(this.tempRole.Cost) / 10 * 2 + 16 * UnityEngine.Random.Range(15, 26);
+				}
+				else
+				{
+					num = (int)((float)(int.Parse(this.tempRole.Cost) / 10) + Mathf.Pow(2f, (float)(this.tempRole.Star + 1)) * UnityEngine.Random.Range(15, 26));
+				}
+				num = int.Parse(this.tempRole.Cost) / 10;
+			}
+			BeanPlayer.SdsPurple += num;
+			Waiter.FLAG_REFRESH_PLAYER = true;
+			Waiter.FLAG_REFRESH_SHOP = true;
+		}
+		catch
+		{
+		}
+		DBManager.Get().GetDB(Consts.DB_ORIGIN_NAME).ExecuteUpdate(SqliteCmd.SQL_UPDATE_PLAYER_INFO(string.Concat(new object[]
+		{
+			"coins=",
+			BeanPlayer.Coins,
+			",sds_purple=",
+			BeanPlayer.SdsPurple
+		}), BeanPlayer.Name));
+		DBManager.Get().GetDB(BeanPlayer.Name + ".db").ExecuteDelete(SqliteCmd.SQL_DELETE_ROLE(this.tempRole.Guid));
+		DBManager.Get().Disconnect(false);
+		RoleManager.ArrayFree.Remove(this.tempRole);
+		Waiter.FLAG_REFRESH_CARD_SDS = true;
+		Waiter.FLAG_REFRESH_ON_SDS = true;
+		Waiter.FLAG_REFRESH_UPDATE_SDS = true;
+		base.gameObject.SetActive(false);
+		MaskController.Get().Menu3 = false;
+		Tip.Get().Close();
+	}
+
+	private IEnumerator RefreshView(BeanRole role)
+	{
+		Loading.Get().Show();
+		yield return base.StartCoroutine(this.AsyncThread(role));
+		Loading.Get().Hide();
+		yield break;
+	}
+
+	private IEnumerator AsyncThread(BeanRole role)
+	{
+		yield return null;
+		this.ShowCardDetail(role);
+		yield break;
+	}
+}

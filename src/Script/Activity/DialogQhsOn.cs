@@ -1,0 +1,138 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class DialogQhsOn : MonoBehaviour
+{
+    private static DialogQhsOn _instance;
+
+    private Dictionary<int, BeanQhs> cardList;
+
+    public Transform parent;
+    public GameObject _prefab;
+    public GameObject combine;
+    public GameObject empty;
+
+    public static DialogQhsOn getInstance()
+    {
+        return _instance;
+    }
+
+    void Awake()
+    {
+        _instance = this;
+    }
+
+    void Update()
+    {
+        if (Waiter.FLAG_REFRESH_ON_QHS) {
+            Waiter.FLAG_REFRESH_ON_QHS = false;
+
+            StartCoroutine(RefreshView());
+        }
+    }
+
+    public void ShowCards()
+    {
+        cardList = QhsManager.QhsAll;
+
+        GameObject instance = null;
+        int count = 0;
+        for (int i = cardList.Count; i > 0; i--) {
+            if (cardList[i].Count == 0) {
+                continue;
+            }
+            if (parent.childCount <= count) {
+                instance = (GameObject)Instantiate (_prefab, parent);
+            } else {
+                instance = parent.GetChild (count).gameObject;
+            }
+            var item = instance.GetComponent<CardQhsItem> ();
+            if (item.isEventEmpty ()) {
+                item.onItemClick += OnItemClick;
+            }
+            item.SetData (2, cardList [i], cardList [i].Id);
+            count++;
+        }
+        for (int i = parent.childCount; i > count; ) {
+            Destroy (parent.GetChild (--i).gameObject);
+        }
+        empty.SetActive (count == 0 ? true : false);
+        parent.GetComponent<ScrollRectHeightController> ().SetHeight (count);
+    }
+
+    private void OnItemClick(object sender, MyArgs args)
+    {
+        int type = args.arg2;
+        switch (type) {
+            case CardQhsItem.DETAIL: {
+                    break;
+                }
+            case CardQhsItem.UPGRADE: {
+                    int path = args.arg3;
+                    if(path != 2) { break; }
+                    Debug.Log("put this card on");
+                    int temp = -1;
+                    for (int i = 0; i < RoleManager.ArrayOn.Count; i++) {
+                        if(RoleManager.ArrayOn[i].Equipe==(ValueTemp.Position+1)) {
+                            temp = i;
+                            break;
+                        }
+                    }
+                    if(temp < 0) { 
+                        return; 
+                    }
+                    if(QhsManager.QhsAll[args.arg1].Free <= 0) { 
+                        return; 
+                    }
+                    if(RoleManager.ArrayOn[temp].Equipe_qhs!=0) { 
+                        QhsManager.QhsAll[RoleManager.ArrayOn[temp].Equipe_qhs].Free++;
+                        QhsManager.QhsAll[RoleManager.ArrayOn[temp].Equipe_qhs].Equipe--;
+                    }
+                    RoleManager.ArrayOn[temp].Equipe_qhs = args.arg1;
+                    QhsManager.QhsAll[args.arg1].Equipe++;
+                    QhsManager.QhsAll[args.arg1].Free--;
+
+                    DBManager.Get().GetDB(BeanPlayer.NameDB).ExecuteUpdate(SqliteCmd.SQL_UPDATE_SDS_INFO("equipe_qhs=" + args.arg1, RoleManager.ArrayOn[temp].Guid));
+                    DBManager.Get().Disconnect();
+
+                    Waiter.FLAG_REFRESH_CARD_ZR = true;
+                    Waiter.FLAG_REFRESH_CARD_SDS = true;
+                    Waiter.FLAG_REFRESH_ON_SDS = true;
+                    Waiter.FLAG_REFRESH_CARD_QHS = true;
+                    Waiter.FLAG_REFRESH_ON_QHS = true;
+                    Waiter.FLAG_REFRESH_MAIN_COMBINE = true;
+                    Waiter.FLAG_REFRESH_PLAYER = true;
+                    Waiter.FLAG_REFRESH_PLAYER_WITH_DAMAGE = true;
+
+                    Finish ();
+                    break;
+                }
+            case CardQhsItem.COMBINE: {
+                    combine.SetActive(true);
+                    break;
+                }
+        }
+    }
+
+    private void Finish()
+    {
+        gameObject.SetActive (false);
+        MaskController.Get ().Menu2 = false;
+    }
+
+    private IEnumerator RefreshView()
+    {
+        Loading.Get ().Show ();
+        yield return StartCoroutine (AsyncThread ());
+        Loading.Get ().Hide ();
+    }
+
+    private IEnumerator AsyncThread()
+    {
+        yield return null;
+        ShowCards ();
+    }
+}

@@ -1,0 +1,208 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class DialogSdsOn : MonoBehaviour
+{
+    private static DialogSdsOn _instance;
+
+    private List<BeanRole> cardList;
+
+    public Transform parent;
+    public GameObject _prefab;
+    public GameObject empty;
+
+    public GameObject sdsDetail;
+    public GameObject sdsUpdate;
+
+    public Button mPre;
+    public Button mNext;
+    public Text mCurrPage;
+    public int mPageIndex;
+
+    public static DialogSdsOn getInstance()
+    {
+        return _instance;
+    }
+
+    void Awake()
+    {
+        _instance = this;
+    }
+
+    void Update()
+    {
+        if (Waiter.FLAG_REFRESH_ON_SDS) {
+            Waiter.FLAG_REFRESH_ON_SDS = false;
+
+            StartCoroutine(RefreshView());
+        }
+    }
+
+    public void Finish()
+    {
+        gameObject.SetActive (false);
+        MaskController.Get ().Menu2 = false;
+    }
+
+    private void ShowCards()
+    {
+        if (cardList == null) {
+            cardList = new List<BeanRole>();
+        } else {
+            cardList.Clear ();
+        }
+        cardList.AddRange (RoleManager.ArrayFree);
+
+        while (cardList.Count - mPageIndex * Consts.COUNT_ITEM_PAGE_PER <= 0) {
+            mPageIndex--;
+        }
+        mPageIndex = mPageIndex < 0 ? 0 : mPageIndex;
+        mCurrPage.text = string.Format("{0}/{1} ({2})", mPageIndex + 1, (cardList.Count - 1) / Consts.COUNT_ITEM_PAGE_PER + 1, cardList.Count);
+        int count = cardList.Count - mPageIndex * Consts.COUNT_ITEM_PAGE_PER > Consts.COUNT_ITEM_PAGE_PER ? Consts.COUNT_ITEM_PAGE_PER : cardList.Count - mPageIndex * Consts.COUNT_ITEM_PAGE_PER;
+        GameObject instance = null;
+        int v_false_count = 0;
+        for (int i = 0; i < count; i++) {
+            if (parent.childCount <= v_false_count) {
+                instance = (GameObject)Instantiate (_prefab, parent);
+            } else {
+                instance = parent.GetChild (v_false_count).gameObject;
+            }
+            int index = Consts.COUNT_ITEM_PAGE_PER * mPageIndex + i;
+            var item = instance.GetComponent<CardSDSItem> ();
+            item.SetData (2, cardList [index], index);
+            item.name = i + string.Empty;
+            if (item.isEventEmpty ()) {
+                item.onItemClick += OnItemClick;
+            }
+            v_false_count++;
+        }
+        // delete
+        for (int i = parent.childCount; i > count; ) {
+            Destroy (parent.GetChild (--i).gameObject);
+        }
+        empty.SetActive (count == 0 ? true : false);
+        parent.GetComponent<ScrollRectHeightController> ().SetHeight (count);
+    }
+
+    private void OnItemClick(object sender, MyArgs args)
+    {
+        int type = args.arg2;
+        switch (type) {
+            case CardSDSItem.DETAIL: 
+                {
+                    Debug.Log ("cardSds show detail of + " + args.arg1);
+                    if (sdsDetail != null) { 
+                        MaskController.Get ().Menu2 = true;
+                        sdsDetail.SetActive (true); 
+                        SDSDetailController.GetInstance ().SetData (2, cardList [args.arg1]); 
+                    }
+                    break;
+                }
+            case CardSDSItem.UPGRADE:
+                {
+                    int path = args.arg3;
+                    if (path != 2) {
+                        break;
+                    }
+                    BeanRole selected = cardList [args.arg1];
+                    int index = ValueTemp.Position + 1;
+
+                    foreach(BeanRole one in RoleManager.ArrayOn) {
+                        if(one.Type == 4 && one.Id == selected.Id && one.Role_base == 1) {
+                            Tip.Get().Show(string.Empty, "相同紫卡圣斗士只能上一张", null, null);
+                            return;
+                        }
+                    }
+
+                    RoleManager.ArrayFree.Remove (selected);
+
+                    selected.Equipe = index;
+
+                    int i1 = -1;
+                    for (int i = 0; i < RoleManager.ArrayOn.Count; i++) {
+                        if (RoleManager.ArrayOn [i].Equipe == index) {
+                            i1 = i;
+                        }
+                    }
+                    if (i1 >= 0) {
+                        BeanRole new_0 = RoleManager.ArrayOn[i1];
+                        if(new_0.Equipe_qhs != 0) {
+                            QhsManager.QhsAll[new_0.Equipe_qhs].Free++;
+                            QhsManager.QhsAll[new_0.Equipe_qhs].Equipe--;
+                            selected.Equipe_qhs = new_0.Equipe_qhs;
+                            new_0.Equipe_qhs = 0;
+                            Waiter.FLAG_REFRESH_CARD_QHS = true;
+                            Waiter.FLAG_REFRESH_ON_QHS = true;
+                            Waiter.FLAG_REFRESH_MAIN_COMBINE = true;
+
+                            DBManager.Get().GetDB(BeanPlayer.NameDB).ExecuteUpdate(SqliteCmd.SQL_UPDATE_SDS_INFO("equipe_qhs=" + selected.Equipe_qhs, selected.Guid));
+
+                        }
+                        DBManager.Get().GetDB(BeanPlayer.NameDB).ExecuteUpdate(SqliteCmd.SQL_UPDATE_SDS_INFO("equipe=0,equipe_qhs=0", new_0.Guid));
+
+                        new_0.Equipe = 0;
+                        RoleManager.ArrayOn.Remove(new_0);
+                        RoleManager.ArrayFree.Add(new_0);
+                    }
+                    RoleManager.ArrayOn.Add (selected);
+                    RoleManager.ArrayFree.Sort (SdsComparer.sortSds);
+                    RoleManager.ArrayOn.Sort (SdsComparer.sortSdsOn);
+
+                    DBManager.Get().GetDB(BeanPlayer.NameDB).ExecuteUpdate(SqliteCmd.SQL_UPDATE_SDS_INFO("equipe="+ selected.Equipe, selected.Guid));
+                    DBManager.Get().Disconnect();
+
+                    Waiter.FLAG_REFRESH_CARD_ZR = true;
+                    Waiter.FLAG_REFRESH_CARD_SDS = true;
+                    Waiter.FLAG_REFRESH_UPDATE_SDS = true;
+                    Waiter.FLAG_REFRESH_ON_SDS = true;
+                    Waiter.FLAG_REFRESH_MAIN_TEAM = true;
+                    Waiter.FLAG_REFRESH_PLAYER = true;
+                    Waiter.FLAG_REFRESH_PLAYER_WITH_DAMAGE = true;
+
+                    Finish ();
+                    break;
+                }
+            case CardSDSItem.IMPROVE:
+                {
+                    Debug.Log ("cardSds update + " + args.arg1);
+                    MaskController.Get ().Menu4 = true;
+                    sdsUpdate.SetActive (true);
+                    SdsUpdateController.Get ().SetData (cardList [args.arg1]);
+                    Waiter.FLAG_REFRESH_UPDATE_SDS = true;
+                    break;
+                }
+        }
+    }
+
+    private IEnumerator RefreshView()
+    {
+        Loading.Get ().Show ();
+        yield return StartCoroutine (AsyncThread ());
+        Loading.Get ().Hide ();
+    }
+
+    private IEnumerator AsyncThread()
+    {
+        yield return null;
+        ShowCards ();
+    }
+
+    public void OnPreClick()
+    {
+        if (mPageIndex > 0) {
+            mPageIndex--;
+            ShowCards ();
+        }
+    }
+
+    public void OnNextClick()
+    {
+        if (mPageIndex < (cardList.Count - 1) / Consts.COUNT_ITEM_PAGE_PER) {
+            mPageIndex++;
+            ShowCards ();
+        }
+    }
+}
