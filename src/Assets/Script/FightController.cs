@@ -405,9 +405,9 @@ public class FightController : MonoBehaviour {
             }
             long d1 = 0, d2 = 0, dsk1 = 0, dsk2 = 0, dxyz1 = 0, dxyz2 = 0;
             if (null != role) {
-                if (role.Equipe_sy > 0) {
+                if (role.Equipe > 0) {
                     foreach (BeanSy asy in SyManager.ArrayTeam) {
-                        if (asy.Equipe == role.Equipe_sy) {
+                        if (asy.Equipe == role.Equipe) {
                             sy = (BeanSy)Tools.CloneObject(asy);
                             break;
                         }

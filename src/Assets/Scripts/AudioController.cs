@@ -54,7 +54,7 @@ public class AudioController : MonoBehaviour {
     }
 
     //play fight board bgm
-    public void PlayFight(bool play){
+    public void PlayFight(bool play = true){
         if(bgmEnable && play){
             bgmPlayer.loop = true;
             bgmPlayer.clip = fightBg;

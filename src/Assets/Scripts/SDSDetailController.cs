@@ -1,11 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Boomlagoon.JSON;
 using DG.Tweening;
 using Mono.Data.Sqlite;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public class SDSDetailController : MonoBehaviour

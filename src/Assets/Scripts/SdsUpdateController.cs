@@ -376,7 +376,7 @@ public class SdsUpdateController : MonoBehaviour
                 Tip.Get().Show(null, "一次最多选择10张卡牌", null, null);
                 return;
             }
-            if (tempLv >= Data.CardLvLimit(role.Type, role.Star))
+            if (tempLv >= Utils.CardLvMax(role.Type, role.Star))
             {
                 Tip.Get().Show(null, "卡牌已达到最高等级", null, null);
                 return;

@@ -1,9 +1,7 @@
 using System;
-using Boomlagoon.JSON;
 using DG.Tweening;
 using Mono.Data.Sqlite;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public class SettingsController : MonoBehaviour

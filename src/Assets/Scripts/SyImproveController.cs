@@ -136,7 +136,7 @@ public class SyImproveController : MonoBehaviour
         {
             return;
         }
-        int maxLv = Data.CardLvLimit(sy.Type, sy.Star);
+        int maxLv = Utils.CardLvMax(sy.Type, sy.Star);
         if (sy.Lv < maxLv)
         {
             Tip.Get().Show(string.Empty, "卡牌需升级到" + maxLv + "才可进阶", null, null);

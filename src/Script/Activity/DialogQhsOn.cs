@@ -67,10 +67,10 @@ public class DialogQhsOn : MonoBehaviour
     {
         int type = args.arg2;
         switch (type) {
-            case CardQhsItem.DETAIL: {
+            case CardQhsItem.ITEM_ROLE: {
                     break;
                 }
-            case CardQhsItem.UPGRADE: {
+            case CardQhsItem.ITEM_SALE: {
                     int path = args.arg3;
                     if(path != 2) { break; }
                     Debug.Log("put this card on");
@@ -110,7 +110,7 @@ public class DialogQhsOn : MonoBehaviour
                     Finish ();
                     break;
                 }
-            case CardQhsItem.COMBINE: {
+            case CardQhsItem.ITEM_UPDATE: {
                     combine.SetActive(true);
                     break;
                 }

@@ -91,7 +91,7 @@ public class DialogSdsOn : MonoBehaviour
     {
         int type = args.arg2;
         switch (type) {
-            case CardSDSItem.DETAIL: 
+            case CardSDSItem.ITEM_ROLE: 
                 {
                     Debug.Log ("cardSds show detail of + " + args.arg1);
                     if (sdsDetail != null) { 
@@ -101,7 +101,7 @@ public class DialogSdsOn : MonoBehaviour
                     }
                     break;
                 }
-            case CardSDSItem.UPGRADE:
+            case CardSDSItem.ITEM_SALE:
                 {
                     int path = args.arg3;
                     if (path != 2) {
@@ -165,7 +165,7 @@ public class DialogSdsOn : MonoBehaviour
                     Finish ();
                     break;
                 }
-            case CardSDSItem.IMPROVE:
+            case CardSDSItem.ITEM_UPDATE:
                 {
                     Debug.Log ("cardSds update + " + args.arg1);
                     MaskController.Get ().Menu4 = true;

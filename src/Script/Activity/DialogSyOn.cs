@@ -88,13 +88,13 @@ public class DialogSyOn : MonoBehaviour
         int type = args.arg2;
         switch (type)
         {
-            case CardSYItem.DETAIL:
+            case CardSYItem.ITEM_ROLE:
                 {
                     Debug.Log ("cardSy show detail of + " + args.arg1);
                     if (syDetail != null) { syDetail.SetActive (true); SYDetailController.GetInstance ().SetData(2, syList[args.arg1]); }
                     break;
                 }
-            case CardSYItem.UPGRADE:
+            case CardSYItem.ITEM_SALE:
                 {
                     int path = args.arg3;
                     if (path != 2) {
@@ -142,7 +142,7 @@ public class DialogSyOn : MonoBehaviour
                     Finish ();
                     break;
                 }
-            case CardSYItem.IMPROVE:
+            case CardSYItem.ITEM_UPDATE:
                 {
                     Debug.Log ("cardSy update + " + args.arg1);
                     break;

@@ -95,7 +95,7 @@ public class DialogWithStar : MonoBehaviour
         int type = args.arg2;
         switch (type)
         {
-            case CardSDSItem.IMPROVE:
+            case CardSDSItem.ITEM_UPDATE:
                 {
                     Debug.Log ("cardSds update + " + args.arg1);
                     gameObject.SetActive (false);

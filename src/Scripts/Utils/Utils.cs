@@ -732,7 +732,7 @@ public class Utils
 
     public static void GetOneSds(int id, int quality = 0)
     {
-        BeanRole role = RoleManager.OriginRole[id];
+        BeanRole role = (BeanRole)Tools.CloneObject(RoleManager.OriginRole[id]);
         if (quality <= 0)
         {
             role.Quality_curr = Random.Range(role.Quality_min, role.Quality_max + 1);
@@ -749,7 +749,7 @@ public class Utils
 
     public static void GetOneSy(int id, int quality = 0)
     {
-        BeanSy role = SyManager.OriginSy[id];
+        BeanSy role = (BeanSy)Tools.CloneObject(SyManager.OriginSy[id]);
         if (quality <= 0)
         {
             role.Quality_curr = Random.Range(role.Quality_min, role.Quality_max + 1);

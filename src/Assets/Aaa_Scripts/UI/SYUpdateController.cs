@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.SceneManagement;
 using Mono.Data.Sqlite;
 using System;
 
@@ -318,7 +317,7 @@ public class SyUpdateController : MonoBehaviour
                 Tip.Get().Show(null, "一次最多选择10张卡牌", null);
                 return;
             }
-            if (tempLv >= Data.CardLvLimit(sy.Type, sy.Star))
+            if (tempLv >= Utils.CardLvMax(sy.Type, sy.Star))
             {
                 Tip.Get().Show(null, "卡牌已达到最高等级", null);
                 return;

@@ -20,6 +20,7 @@ public class Init : MonoBehaviour {
         SyManager.Init();
         SyManager.initOrigin();        
         BeanPlayer.Init(BeanPlayer.Name);  
+        AudioController.Get().Init();
         FightManager.Init();
         ArenaManager.Init();
 

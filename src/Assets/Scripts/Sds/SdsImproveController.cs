@@ -221,7 +221,7 @@ public class SdsImproveController : MonoBehaviour {
     		return;
     	}
     	
-    	int needLv = Data.CardLvLimit (role.Type, role.Star);
+    	int needLv = Utils.CardLvMax(role.Type, role.Star);
     	if (role.Lv < needLv) {
 			Tip.Get().Show(string.Empty, string.Format ("卡牌需升级到{0}才可进阶", needLv),null,null);
     		return;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using Mono.Data.Sqlite;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 

@@ -235,7 +235,7 @@ public class CardSDSController : MonoBehaviour
         Waiter.FLAG_REFRESH_UPDATE_SDS = true;
         Waiter.FLAG_REFRESH_SKILL_LIST_SDS = true;
         Waiter.FLAG_REFRESH_PLAYER = true;
-        DBManager.Get().GetDB(BeanPlayer.NameDB).ExecuteUpdate(SqliteCmd.SQL_UPDATE_PLAYER_INFO("coins=" + BeanPlayer.Coins, BeanPlayer.NameDB));
+        DBManager.Get().GetDB(Consts.DB_ORIGIN_NAME).ExecuteUpdate(SqliteCmd.SQL_UPDATE_PLAYER_INFO("coins=" + BeanPlayer.Coins, BeanPlayer.Name));
     }
     public void OnPreClick()
     {
