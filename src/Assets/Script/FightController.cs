@@ -231,7 +231,7 @@ public class FightController : MonoBehaviour {
                 }
                 for (int i = 0; i < Mission.Count; i++) {
                     BeanRole enemy = null;
-                    if (bossIndex > 0 && bossIndex == i) {
+                    if (bossIndex >= 0 && bossIndex == i) {
                         enemy = (BeanRole)Tools.CloneObject(RoleManager.OriginRole[Mission.Boss]);
                         enemy.Quality_curr = UnityEngine.Random.Range(enemy.Quality_min, enemy.Quality_max + 1);
                         enemy.Star = UnityEngine.Random.Range(0, enemy.Type + 2);
