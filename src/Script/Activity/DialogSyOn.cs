@@ -94,7 +94,7 @@ public class DialogSyOn : MonoBehaviour
                     if (syDetail != null) { syDetail.SetActive (true); SYDetailController.GetInstance ().SetData(2, syList[args.arg1]); }
                     break;
                 }
-            case CardSYItem.ITEM_SALE:
+            case CardSYItem.ITEM_UPDATE:
                 {
                     int path = args.arg3;
                     if (path != 2) {
@@ -142,7 +142,7 @@ public class DialogSyOn : MonoBehaviour
                     Finish ();
                     break;
                 }
-            case CardSYItem.ITEM_UPDATE:
+            case CardSYItem.ITEM_SALE:
                 {
                     Debug.Log ("cardSy update + " + args.arg1);
                     break;

@@ -790,7 +790,7 @@ public class Utils
         {
             return content;
         }
-        return content.Substring(content.IndexOf('】'));
+        return content.Substring(content.IndexOf('】') + 1);
     }
 
     public static string NoBreakingSpace(string source)

@@ -1,0 +1,13 @@
+using Xunit;
+
+public class EnterGameTests : GameTest
+{
+    [Fact]
+    public void WelcomeButtonLoadsPlayerAndShowsHome()
+    {
+        Assert.False(scene.init.welcome.activeSelf);
+        Assert.True(scene.init.panel_main.activeInHierarchy);
+        Assert.Contains("Canvas/home_top/_user: test_1", Screen());
+        Assert.Equal("1", Saved(BeanPlayer.NameDB, "select count(*) from origin_sds"));
+    }
+}
