@@ -130,8 +130,6 @@ public class DialogSdsOn : MonoBehaviour
                     if (i1 >= 0) {
                         BeanRole new_0 = RoleManager.ArrayOn[i1];
                         if(new_0.Equipe_qhs != 0) {
-                            QhsManager.QhsAll[new_0.Equipe_qhs].Free++;
-                            QhsManager.QhsAll[new_0.Equipe_qhs].Equipe--;
                             selected.Equipe_qhs = new_0.Equipe_qhs;
                             new_0.Equipe_qhs = 0;
                             Waiter.FLAG_REFRESH_CARD_QHS = true;
