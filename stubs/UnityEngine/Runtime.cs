@@ -86,7 +86,9 @@ namespace UnityEngine
         public void Play() => isPlaying = clip != null;
         public void Stop() => isPlaying = false;
         public void Pause() => isPlaying = false;
-        public void PlayOneShot(AudioClip clip) { }
+        // Not Unity API: the last clip given to PlayOneShot, kept so a host or test can read it.
+        public AudioClip lastOneShot;
+        public void PlayOneShot(AudioClip clip) => lastOneShot = clip;
     }
 
     public class Animator : Behaviour

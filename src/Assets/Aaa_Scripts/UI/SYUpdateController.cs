@@ -87,6 +87,7 @@ public class SyUpdateController : MonoBehaviour
         exp.value = sy.Exp;
         lv.text = "LV " + sy.Lv;
         tempLv = sy.Lv;
+        expSum = sy.Exp;
         damage.text = string.Format("{0} {1}", Consts.TEXT_RICH_COLOR("战斗力:", "#FF0000"), Data.SyDamage(sy) + string.Empty);
         quality_curr.text = "卡牌品质 " + sy.Quality_curr;
         quality_max.text = "最高品质 " + sy.Quality_max;
@@ -280,6 +281,10 @@ public class SyUpdateController : MonoBehaviour
     private void OnUpdateClick()
     {
         Debug.Log("onUpdateClick");
+        if (selectedSy == null || selectedSy.Count == 0)
+        {
+            return;
+        }
         string guids = string.Empty;
         foreach (int key in selectedSy.Keys)
         {
@@ -293,7 +298,7 @@ public class SyUpdateController : MonoBehaviour
         guids = guids.TrimEnd(new char[] { ',' });
 		DBManager.Get().GetDB(BeanPlayer.NameDB).ExecuteDelete (SqliteCmd.SQL_DELETE_SY (guids));
 		DBManager.Get().GetDB(BeanPlayer.NameDB).ExecuteUpdate (SqliteCmd.SQL_UPDATE_SY_INFO ("lv=" + tempLv + ",exp="+expSum, sy.Guid));
-		DBManager.Get().GetDB(Consts.DB_ORIGIN_NAME).ExecuteUpdate (SqliteCmd.SQL_UPDATE_PLAYER_INFO ("coins=" + (BeanPlayer.Coins - costCoinTemp), BeanPlayer.Name));
+		DBManager.Get().GetDB(Consts.DB_ORIGIN_NAME).ExecuteUpdate (SqliteCmd.SQL_UPDATE_PLAYER_INFO ("coins=" + (BeanPlayer.Coins -= costCoinTemp), BeanPlayer.Name));
         DBManager.Get().Disconnect(false);
         if(SYDetailController.GetInstance()!=null){
             SYDetailController.GetInstance().SetData (SYDetailController.GetInstance().route, sy);
