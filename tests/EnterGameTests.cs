@@ -9,5 +9,7 @@ public class EnterGameTests : GameTest
         Assert.True(scene.init.panel_main.activeInHierarchy);
         Assert.Contains("Canvas/home_top/_user: test_1", Screen());
         Assert.Equal("1", Saved(BeanPlayer.NameDB, "select count(*) from origin_sds"));
+        Assert.Same(AudioController.Get().mainBg, AudioController.Get().bgmPlayer.clip);
+        Assert.True(AudioController.Get().bgmPlayer.isPlaying);
     }
 }
