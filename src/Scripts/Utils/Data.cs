@@ -36,12 +36,7 @@ public class Data
         {
             return 0;
         }
-        long sum = 100;
-        for (int k = 0; k < sy.Star; k++)
-        {
-            sum += 15 + sy.Type + k;
-        }
-        return (int)((long)sy.Damage * LvRate(sy.Lv) * sum * sy.Quality_curr / 1000000);
+        return (int)((long)sy.Damage * LvRate(sy.Lv) * StarRate(sy.Star, 15 + sy.Type, 1) * sy.Quality_curr / 1000000);
     }
 
     /// <summary>
