@@ -173,6 +173,17 @@ public class TeamTests : GameTest
         Click(Row(0).btn_qhs);
         Click(scene.Get<QhsDetailController>().change);
         Assert.Equal("0", Item<CardQhsItem>("qhs_on", QhsName(1)).lv.text);
+        Click(Close("qhs_on"));
+
+        // the same swap from the picked card's detail (route 2) passes the stone back
+        Click(Row(0).btn_role);
+        Click(scene.Get<SDSDetailController>().change);
+        Click(Item<CardSDSItem>("sds_on", Name(182)).btn_role);
+        Click(scene.Get<SDSDetailController>().change);
+        Assert.Equal("1,1", Saved(BeanPlayer.NameDB, "select equipe || ',' || equipe_qhs from origin_sds where id='182'"));
+        Assert.Equal("0,0", Saved(BeanPlayer.NameDB, "select equipe || ',' || equipe_qhs from origin_sds where id='183'"));
+        Assert.Equal(Name(182), Row(0).role_name.text);
+        Assert.True(Row(0).qhs_face.enabled);
     }
 
     [Fact]
@@ -189,6 +200,7 @@ public class TeamTests : GameTest
         Assert.Equal("1", Saved(BeanPlayer.NameDB, "select equipe from origin_sy where id='121'"));
         Assert.Equal("1", Row(0).syLv.text);
         Assert.Contains(RED, Row(0).extra.text);
+        int[] worn = Power(Row(0));
 
         Click(Row(0).btn_sy);
         Assert.True(Active("Canvas/dialogs/sy_detail"));
@@ -200,6 +212,17 @@ public class TeamTests : GameTest
         Click(Row(0).btn_sy);
         Click(scene.Get<SYDetailController>().change);
         Assert.NotNull(Item<CardSYItem>("sy_on", ClothName(121)));
+
+        // put on from the picked cloth's detail (route 2): it joins the team and leaves the free list
+        Click(Item<CardSYItem>("sy_on", ClothName(121)).btn_role);
+        Click(scene.Get<SYDetailController>().change);
+        Assert.Equal("1", Saved(BeanPlayer.NameDB, "select equipe from origin_sy where id='121'"));
+        Assert.Contains(RED, Row(0).extra.text);
+        Assert.Equal(worn, Power(Row(0)));
+        Click(Row(0).btn_sy);
+        Click(scene.Get<SYDetailController>().change);
+        Assert.Null(Item<CardSYItem>("sy_on", ClothName(121)));
+        Assert.NotNull(Item<CardSYItem>("sy_on", ClothName(175)));
     }
 
     [Fact]

@@ -271,14 +271,16 @@ public class SDSDetailController : MonoBehaviour
 			if (beanRole.Equipe == ValueTemp.Position + 1)
 			{
 				beanRole.Equipe = 0;
+				this.tempRole.Equipe_qhs = beanRole.Equipe_qhs;
+				beanRole.Equipe_qhs = 0;
 				RoleManager.ArrayFree.Add(beanRole);
 				RoleManager.ArrayOn.Remove(beanRole);
-				DBManager.Get().GetDB(BeanPlayer.NameDB).ExecuteUpdate(SqliteCmd.SQL_UPDATE_SDS_INFO("equipe=0", beanRole.Guid));
+				DBManager.Get().GetDB(BeanPlayer.NameDB).ExecuteUpdate(SqliteCmd.SQL_UPDATE_SDS_INFO("equipe=0,equipe_qhs=0", beanRole.Guid));
 				break;
 			}
 		}
 		this.tempRole.Equipe = ValueTemp.Position + 1;
-		DBManager.Get().GetDB(BeanPlayer.NameDB).ExecuteUpdate(SqliteCmd.SQL_UPDATE_SDS_INFO("equipe=" + this.tempRole.Equipe, this.tempRole.Guid));
+		DBManager.Get().GetDB(BeanPlayer.NameDB).ExecuteUpdate(SqliteCmd.SQL_UPDATE_SDS_INFO("equipe=" + this.tempRole.Equipe + ",equipe_qhs=" + this.tempRole.Equipe_qhs, this.tempRole.Guid));
 		DBManager.Get().Disconnect(false);
 		RoleManager.ArrayFree.Remove(this.tempRole);
 		RoleManager.ArrayOn.Add(this.tempRole);

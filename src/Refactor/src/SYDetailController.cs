@@ -251,6 +251,11 @@ public class SYDetailController : MonoBehaviour
         DBManager.Get().GetDB(BeanPlayer.NameDB)
             .ExecuteUpdate(SqliteCmd.SQL_UPDATE_SY_INFO("equipe=" + (ValueTemp.Position + 1), tempSy.Guid));
         DBManager.Get().Disconnect();
+        tempSy.Equipe = ValueTemp.Position + 1;
+        SyManager.ArrayFree.Remove(tempSy);
+        SyManager.ArrayTeam.Add(tempSy);
+        SyManager.ArrayFree.Sort(SdsComparer.sortSy);
+        SyManager.ArrayTeam.Sort(SdsComparer.sortSyOn);
         Waiter.FLAG_REFRESH_CARD_SY = true;
         Waiter.FLAG_REFRESH_CARD_ZR = true;
         Waiter.FLAG_REFRESH_ON_SY = true;
