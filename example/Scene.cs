@@ -340,6 +340,8 @@ public class Scene
         syUpdateC.panelUpdate = Obj("panelUpdate", syUpdate.transform);
         syUpdateC.parent = List("list", syUpdateC.panelUpdate.transform);
         syUpdateC.materialFab = syLevelItem;
+        Fill(syUpdateC);
+        Paging(syUpdateC.mPre, syUpdateC.OnPreClick, syUpdateC.mNext, syUpdateC.OnNextClick);
         Close(syUpdate, syUpdateC.Finish);
 
         SdsImproveController sdsImproveC = Add<SdsImproveController>(sdsImprove);

@@ -239,14 +239,20 @@ public class CardsTests : GameTest
     {
         GiveRoles(182, 1); // bronze, quality 100 of 90..110
         GiveRoles(211, 3); // 60 exp each
+        GiveRoles(212, 60); // a second page of materials
         Open(Scene.CARD_SDS);
         Click(Role("天马座星矢").btn_update);
-        Shows("sds_update/mCurrPage: 1/1 (4)");
+        SdsUpdateController update = scene.Get<SdsUpdateController>();
+        Click(update.mNext);
+        Shows("sds_update/mCurrPage: 2/2 (64)");
+        Click(RoleMaterial("骷髅兵·乙").btn, 0.1f);
+        Click(Btn("Canvas/dialogs/sds_update/close")); // closing after a page-2 pick
+        Click(Role("天马座星矢").btn_update);
+        Click(update.mPre);
         Click(RoleMaterial("骷髅兵·甲").btn, 0.1f);
         Click(RoleMaterial("骷髅兵·甲").btn, 0.1f);
         Shows("sds_update/lv: LV 3"); // 120 exp: 20 for lv 1, 80 for lv 2, 20 left
         Shows("sds_update/cost: 400"); // 2 cards × type 1 × 200
-        SdsUpdateController update = scene.Get<SdsUpdateController>();
         Click(update.update);
         Assert.Equal("3|20", Db("select lv || '|' || exp from origin_sds where id='182'"));
         Assert.Equal("1", Db("select count(*) from origin_sds where id='211'"));
@@ -269,18 +275,25 @@ public class CardsTests : GameTest
     {
         GiveCloths(175, 1);
         GiveCloths(176, 3); // 60 exp each
+        GiveCloths(177, 60); // a second page of materials
         Open(Scene.CARD_SY);
         Click(Cloth("天马座青铜圣衣").btn_update);
-        Shows("sy_update/mCurrPage: 1/1 (3)");
+        SyUpdateController update = scene.Get<SyUpdateController>();
+        Click(update.mNext);
+        Shows("sy_update/mCurrPage: 2/2 (63)");
+        Click(ClothMaterial("白鸟座青铜圣衣").btn, 0.1f);
+        Click(Btn("Canvas/dialogs/sy_update/close")); // closing after a page-2 pick
+        Click(Cloth("天马座青铜圣衣").btn_update);
+        Click(update.mPre);
         Click(ClothMaterial("天龙座青铜圣衣").btn, 0.1f);
         Click(ClothMaterial("天龙座青铜圣衣").btn, 0.1f);
         Shows("sy_update/lv: LV 3");
         Shows("sy_update/cost: 400");
-        SyUpdateController update = scene.Get<SyUpdateController>();
         Click(update.update);
         Assert.Equal("3|20", Db("select lv || '|' || exp from origin_sy where id='175'"));
         Assert.Equal("1", Db("select count(*) from origin_sy where id='176'"));
         Assert.Equal("499600", Player("coins"));
+        Shows("home_top/_coins: 499600");
 
         Click(update.btnSwitch, 0.1f);
         Click(update.tapCoin);

@@ -80,7 +80,7 @@ public class SdsUpdateController : MonoBehaviour
         MaskController.Get().Menu4 = false;
         foreach (int i in selectedSds.Keys)
         {
-            parent.GetChild(i).GetComponent<ItemSdsLevelUp>().selectedFlag.gameObject.SetActive(false);
+            parent.GetChild(i % (Consts.COUNT_ITEM_PAGE_PER * 2)).GetComponent<ItemSdsLevelUp>().selectedFlag.gameObject.SetActive(false);
         }
         selectedSds.Clear();
         expSum = 0;

@@ -58,7 +58,7 @@ public class SyUpdateController : MonoBehaviour
         MaskController.Get().Menu4 = false;
         foreach (int key in selectedSy.Keys)
         {
-            parent.GetChild(key).GetComponent<ItemSyLevelUp>().selectedFlag.gameObject.SetActive(false);
+            parent.GetChild(key % (Consts.COUNT_ITEM_PAGE_PER * 2)).GetComponent<ItemSyLevelUp>().selectedFlag.gameObject.SetActive(false);
         }
         selectedSy.Clear();
     }
@@ -308,6 +308,10 @@ public class SyUpdateController : MonoBehaviour
         Waiter.FLAG_REFRESH_IMPROVE_SY = true;
         Waiter.FLAG_REFRESH_ON_SY = true;
         Waiter.FLAG_REFRESH_CARD_ZR = true;
+        Waiter.FLAG_REFRESH_PLAYER = true;
+        if(sy.Equipe>0){
+            Waiter.FLAG_REFRESH_PLAYER_WITH_DAMAGE = true;
+        }
     }
 
     private void OnItemClick(object sender, MyArgs args)
