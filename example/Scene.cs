@@ -15,8 +15,9 @@ using UnityEngine.UI;
 /// Canvas: welcome/start (调用 Init.init) | home_top | home_bottom (menu_0..6) | panel_main/team |
 ///   panel_card (tab_0..3; card_team, card_sds, card_sy, card_qhs) | panel_mission (mission) |
 ///   panel_arena | panel_shop | panel_tj | panel_settings | dialogs (详情、升级、进阶、选卡、合成) |
-///   mask | loading | tip | audio | controller
+///   mask | loading | audio
 /// FightCanvas: fight (FightController; pre, bg, ing, fight, skill, bonus, win, level, card)
+/// Overlay: tip | controller (在两个画布之外，战斗时也可见、可用)
 /// Demo: basics, sequences (DOTween 演示)    Prefabs: 各列表的预制体，名字即组件名
 /// </summary>
 public class Scene
@@ -29,7 +30,7 @@ public class Scene
     static readonly string[] MENU_NAMES = { "主页", "卡牌", "关卡", "演武场", "商店", "图鉴", "设置" };
     static readonly string[] CARD_NAMES = { "阵容", "圣斗士", "圣衣", "强化石" };
 
-    public GameObject canvas, fightCanvas, demo, prefabs;
+    public GameObject canvas, fightCanvas, overlay, demo, prefabs;
     public Init init;
     public Button welcomeButton;
     public Toggle[] menus, cardTabs;
@@ -155,9 +156,10 @@ public class Scene
         canvas.AddComponent<Canvas>();
         fightCanvas = Obj("FightCanvas", null, false);
         fightCanvas.AddComponent<Canvas>();
+        overlay = Obj("Overlay", null, false);
         demo = Obj("Demo", null, false);
         prefabs = Obj("Prefabs", null, false);
-        roots = new GameObject[] { canvas, fightCanvas, demo, prefabs };
+        roots = new GameObject[] { canvas, fightCanvas, overlay, demo, prefabs };
         Transform c = canvas.transform;
 
         GameObject teamItem = Prefab<BeanTeamItem>();
@@ -189,7 +191,7 @@ public class Scene
         GameObject panelTj = Obj("panel_tj", c, false);
         GameObject panelSettings = Obj("panel_settings", c, false);
         Transform dialogs = Obj("dialogs", c).transform;
-        GameObject controller = Obj("controller", c, false);
+        GameObject controller = Obj("controller", overlay.transform, false);
 
         init = Add<Init>(canvas);
         init.welcome = welcome;
@@ -419,7 +421,7 @@ public class Scene
         loading.rotateMode = RotateMode.FastBeyond360;
         loading.duration = 1f;
 
-        GameObject tipGo = Obj("tip", c);
+        GameObject tipGo = Obj("tip", overlay.transform);
         Tip tip = Add<Tip>(tipGo);
         tip.mask = tipGo.AddComponent<Image>();
         tip.mask.enabled = false;
@@ -452,6 +454,7 @@ public class Scene
         {
             Fill(part);
         }
+        overlay.SetActive(true);
         canvas.SetActive(true);
         demo.SetActive(true);
     }

@@ -96,7 +96,7 @@ public class FightTests : GameTest
 
         Continue();
         Assert.Equal("fightImage/fight_all_success", Fight.resultWinOrLose.sprite.name);
-        Assert.StartsWith("获得银币:500\n", Fight.numReward.text);
+        Assert.Equal("获得银币:500\n获得经验:100", Fight.numReward.text);
         Assert.Equal("500500", Saved(Consts.DB_ORIGIN_NAME, "select coins from origin_player"));
         Assert.Equal("2", Saved(Consts.DB_ORIGIN_NAME, "select lv from origin_player"));
         Assert.Equal("0", Saved(Consts.DB_ORIGIN_NAME, "select exp from origin_player"));
@@ -189,6 +189,12 @@ public class FightTests : GameTest
         Fight.faster.onClick.Invoke();
         Assert.Equal("升到10级后开启2倍加速,30级后开启4倍加速", TipShown());
         Assert.Equal("fightImage/fight_speed_x1", Fight.faster.image.sprite.name);
+        scene.Get<Tip>().btnSure.onClick.Invoke();
+        Host.PressKey(KeyCode.Escape); // the quit tip over the fight; cancel resumes it
+        Host.Frame(Program.FRAME);
+        Assert.Equal("确定退出游戏吗？", TipShown());
+        scene.Get<Tip>().btnCancel.onClick.Invoke();
+        Assert.Equal(1, Time.timeScale);
 
         BeanPlayer.Lv = 10; // ×2 only: 1 → 2 → 1
         Assert.Equal(new[] { "2:1", "1:0" }, new[] { Faster(), Faster() });
@@ -293,7 +299,7 @@ public class FightTests : GameTest
     private string TipShown()
     {
         Tip tip = scene.Get<Tip>();
-        Assert.True(tip.tip.activeSelf);
+        Assert.True(tip.tip.activeInHierarchy);
         return tip.content.text;
     }
 

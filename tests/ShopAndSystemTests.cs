@@ -71,7 +71,7 @@ public class ShopAndSystemTests : GameTest
         Run(0.2f);
         Assert.Equal("110", Saved(O, "select skips from origin_player"));
         Assert.Equal("152", Saved(O, "select crystals from origin_player"));
-        Assert.Contains("Canvas/tip/dialog/content: 购买跳过次数成功，当前拥有跳过次数:110", Screen());
+        Assert.Contains("Overlay/tip/dialog/content: 购买跳过次数成功，当前拥有跳过次数:110", Screen());
         Assert.Contains("Canvas/home_top/_crystals: 152", Screen());
     }
 
@@ -135,7 +135,7 @@ public class ShopAndSystemTests : GameTest
         Run(0.1f);
 
         Assert.False(shop.rewardPanel.activeSelf);
-        Assert.False(scene.Find("Canvas/tip/dialog").activeSelf);
+        Assert.False(scene.Find("Overlay/tip/dialog").activeSelf);
         Assert.Equal(1, Owned());
         Assert.Equal("500000|1500|10|0|0|0|0|0|0|0", Saved(O, "select coins||'|'||crystals||'|'||skips||'|'||sds_bronze||'|'||sds_silver"
             + "||'|'||sds_gold||'|'||sds_purple||'|'||sy_bronze||'|'||sy_silver||'|'||sy_gold from origin_player"));
@@ -197,7 +197,7 @@ public class ShopAndSystemTests : GameTest
         Tip tip = Tip.Get();
         Host.PressKey(KeyCode.Escape);
         Run(0.1f);
-        Assert.Contains("Canvas/tip/dialog/content: 确定退出游戏吗？", Screen());
+        Assert.Contains("Overlay/tip/dialog/content: 确定退出游戏吗？", Screen());
         Assert.Equal(0, Time.timeScale);
         tip.btnCancel.onClick.Invoke();
         Assert.Equal(1, Time.timeScale);
@@ -218,12 +218,12 @@ public class ShopAndSystemTests : GameTest
         Tip tip = Tip.Get();
         bool sure = false;
         tip.Show("标题", "内容", null, () => sure = true);
-        Assert.Contains("Canvas/tip/dialog/title: 标题", Screen());
+        Assert.Contains("Overlay/tip/dialog/title: 标题", Screen());
         Assert.True(tip.mask.enabled);
         tip.btnCancel.onClick.Invoke();
         Assert.False(tip.tip.activeSelf || tip.mask.enabled);
         tip.Show(null, "再来");
-        Assert.Contains("Canvas/tip/dialog/title: 提示", Screen());
+        Assert.Contains("Overlay/tip/dialog/title: 提示", Screen());
         tip.btnSure.onClick.Invoke();
         Assert.False(sure);
         Assert.False(tip.tip.activeSelf);

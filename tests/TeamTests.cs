@@ -139,7 +139,7 @@ public class TeamTests : GameTest
         OpenTeam();
         PutRole(0, Name(96));
         PutRole(1, Name(96));
-        Assert.True(Active("Canvas/tip/dialog"));
+        Assert.True(Active("Overlay/tip/dialog"));
         Assert.Equal("相同紫卡圣斗士只能上一张", scene.Get<Tip>().content.text);
         Assert.True(Active("Canvas/dialogs/sds_on"));
         Assert.Equal("0", Saved(BeanPlayer.NameDB, "select count(*) from origin_sds where id='96' and equipe='2'"));

@@ -952,10 +952,10 @@ public class FightController : MonoBehaviour {
             resultWinOrLose.sprite = Utils.LoadSprite("fightImage/fight_all_success");
             if (FightType.Mission == type) {
                 int coins = Mission.Id * 500;
-                int exp = 0;
+                int exp = 0, gained = 0;
                 nextLv = BeanPlayer.Lv;
                 if (BeanPlayer.Lv < 120) {
-                    exp = Mission.Id * 50 + 50;
+                    gained = exp = Mission.Id * 50 + 50;
                     numReward.text = str + "";
                     while (BeanPlayer.Exp + exp >= Data.ExpPlayer(nextLv)) {
                         exp -= Data.ExpPlayer(nextLv);
@@ -965,7 +965,7 @@ public class FightController : MonoBehaviour {
                     }
                     BeanPlayer.Exp += exp;
                 }
-                str = string.Format("获得银币:{0}\n获得经验:{1}", coins, exp);
+                str = string.Format("获得银币:{0}\n获得经验:{1}", coins, gained);
                 BeanPlayer.Coins += coins;
                 //  升级后
                 DBManager.Get().GetDB(Consts.DB_ORIGIN_NAME).ExecuteUpdate(SqliteCmd.SQL_UPDATE_PLAYER_INFO("coins=" + BeanPlayer.Coins + ",exp=" + BeanPlayer.Exp + ",lv=" + nextLv, BeanPlayer.Name));
