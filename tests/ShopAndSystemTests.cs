@@ -78,6 +78,7 @@ public class ShopAndSystemTests : GameTest
     [Fact]
     public void GodShopSellsPurpleCardsForPurpleSouls()
     {
+        OpenRoleCards(); // listed once before the purchase
         ShopController shop = OpenShop();
         BeanPlayer.SdsPurple = 650;
         BeanPlayer.SyPurple = 700;
@@ -94,6 +95,7 @@ public class ShopAndSystemTests : GameTest
         Assert.Equal("1", Saved(BeanPlayer.NameDB, "select count(*) from origin_sds where id='96'"));
         Assert.Equal("1", Saved(O, "select get from origin_sds where id='96'"));
         Assert.Equal("雅典娜", shop.singleName.text);
+        Assert.Contains("countSdsPurple: 50", Screen());
         CloseReward(shop);
 
         shop.syToggle.isOn = true;
@@ -106,6 +108,15 @@ public class ShopAndSystemTests : GameTest
         Assert.Equal("100", Saved(O, "select sy_purple from origin_player"));
         Assert.Equal("1", Saved(BeanPlayer.NameDB, "select count(*) from origin_sy where id='96'"));
         Assert.Equal("1", Saved(O, "select get from origin_sy where id='96'"));
+        Assert.Contains("countSyPurple: 100", Screen());
+
+        // both reach the card list and the handbook at once
+        OpenRoleCards();
+        Assert.Contains("card_sds/mCurrPage: 1/1 (2)", Screen());
+        scene.menus[Scene.MENU_TJ].isOn = true;
+        Run(0.5f);
+        Assert.Contains("cardjiaose/role_96_face", Items(scene.Get<TJSdsManager>().parentSDS).Where(i => !i.mask.gameObject.activeSelf).Select(i => i.face.sprite.name));
+        Assert.Single(Items(scene.Get<TJSyManager>().parentSY), i => !i.mask.gameObject.activeSelf);
     }
 
     [Fact]
@@ -151,10 +162,9 @@ public class ShopAndSystemTests : GameTest
     public void HandbookListsEveryBaseCardMaskedUntilOwned()
     {
         string starter = Saved(BeanPlayer.NameDB, "select id from origin_sds");
-        Scene restarted = Restart();
-        restarted.menus[Scene.MENU_TJ].isOn = true;
+        scene.menus[Scene.MENU_TJ].isOn = true;
         Run(0.5f);
-        Transform roles = restarted.Get<TJSdsManager>().parentSDS, cloths = restarted.Get<TJSyManager>().parentSY;
+        Transform roles = scene.Get<TJSdsManager>().parentSDS, cloths = scene.Get<TJSyManager>().parentSY;
         Assert.Equal(101, roles.childCount);
         Assert.Equal(94, cloths.childCount);
         BeanTjItem[] items = Items(roles);
@@ -165,11 +175,11 @@ public class ShopAndSystemTests : GameTest
         items[0].btn.onClick.Invoke();
         Run(0.2f);
         Assert.True(MaskController.Get().Menu3);
-        Assert.True(restarted.Find("Canvas/dialogs/sds_detail").activeSelf);
+        Assert.True(scene.Find("Canvas/dialogs/sds_detail").activeSelf);
         Assert.Contains("Canvas/dialogs/sds_detail/sdsName: 雅典娜", Screen());
         cloths.GetChild(25).GetComponent<BeanTjItem>().btn.onClick.Invoke();
         Run(0.2f);
-        Assert.True(restarted.Find("Canvas/dialogs/sy_detail").activeSelf);
+        Assert.True(scene.Find("Canvas/dialogs/sy_detail").activeSelf);
         Assert.Contains("Canvas/dialogs/sy_detail/syName: 白羊座黄金圣衣", Screen());
     }
 
@@ -373,14 +383,11 @@ public class ShopAndSystemTests : GameTest
         return Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).GetComponent<BeanTjItem>()).ToArray();
     }
 
-    /// <summary>The game started again on the same save folder, welcome button pressed.</summary>
-    private static Scene Restart()
+    private void OpenRoleCards()
     {
-        Scene restarted = Scene.Build();
-        Host.Frame(Program.FRAME);
-        restarted.welcomeButton.onClick.Invoke();
+        scene.Get<OnClickController>().OnMenuClick(Scene.MENU_CARD);
+        scene.Get<OnClickController>().OnCardTopClick(Scene.CARD_SDS);
         Run(1);
-        return restarted;
     }
 
     /// <summary>What the game writes to standard error (Debug.Log) while the action runs.</summary>

@@ -745,6 +745,8 @@ public class Utils
 
         DBManager.Get().GetDB(Consts.DB_ORIGIN_NAME).ExecuteUpdate(SqliteCmd.SQL_UPDATE_SDS_ORIGIN("get='1'", id + string.Empty));
         DBManager.Get().Disconnect(false);
+        RoleManager.OriginRole[id].Get = 1;
+        Waiter.FLAG_REFRESH_TJ_SDS = true;
     }
 
     public static void GetOneSy(int id, int quality = 0)
@@ -762,6 +764,8 @@ public class Utils
 
         DBManager.Get().GetDB(Consts.DB_ORIGIN_NAME).ExecuteUpdate(SqliteCmd.SQL_UPDATE_SY_ORIGIN("get='1'", id));
         DBManager.Get().Disconnect(false);
+        SyManager.OriginSy[id].Get = 1;
+        Waiter.FLAG_REFRESH_TJ_SY = true;
     }
 
     public static void getOneQhs(int id)

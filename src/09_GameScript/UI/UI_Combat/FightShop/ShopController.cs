@@ -668,7 +668,7 @@ public class ShopController : MonoBehaviour
         BeanPlayer.SdsPurple -= cost;
         DBManager.Get().GetDB(Consts.DB_ORIGIN_NAME).ExecuteUpdate(SqliteCmd.SQL_UPDATE_PLAYER_INFO("sds_purple=" + BeanPlayer.SdsPurple, BeanPlayer.Name));
         role.Guid = DBManager.Get().GetDB(BeanPlayer.NameDB).ExecuteInsert(SqliteCmd.SQL_INSERT("origin_sds", role.ToString()));
-        DBManager.Get().GetDB(Consts.DB_ORIGIN_NAME).ExecuteUpdate(SqliteCmd.SQL_UPDATE_SDS_ORIGIN("get=1", role.Id + ""));
+        UpdateTj(role, null);
         soulIcon.sprite = Utils.LoadSprite("homeImage/ico_money_s4");
         soulCount.text = "" + BeanPlayer.SdsPurple;
 
@@ -681,6 +681,9 @@ public class ShopController : MonoBehaviour
 
         RoleManager.ArrayFree.Add(role);
         RoleManager.ArrayFree.Sort(SdsComparer.sortSds);
+        Waiter.FLAG_REFRESH_CARD_SDS = true;
+        Waiter.FLAG_REFRESH_ON_SDS = true;
+        Waiter.FLAG_REFRESH_SHOP = true;
     }
 
     void OnGodSyBuyClick(object sender, MyArgs args)
@@ -702,7 +705,7 @@ public class ShopController : MonoBehaviour
         BeanPlayer.SyPurple -= cost;
         DBManager.Get().GetDB(Consts.DB_ORIGIN_NAME).ExecuteUpdate(SqliteCmd.SQL_UPDATE_PLAYER_INFO("sy_purple=" + BeanPlayer.SyPurple, BeanPlayer.Name));
         sy.Guid = DBManager.Get().GetDB(BeanPlayer.NameDB).ExecuteInsert(SqliteCmd.SQL_INSERT("origin_sy", sy.ToString()));
-        DBManager.Get().GetDB(Consts.DB_ORIGIN_NAME).ExecuteUpdate(SqliteCmd.SQL_UPDATE_SY_ORIGIN("get=1", sy.Id));
+        UpdateTj(null, sy);
 
         soulIcon.sprite = Utils.LoadSprite("homeImage/ico_money_p4");
         soulCount.text = "" + BeanPlayer.SyPurple;
@@ -715,5 +718,8 @@ public class ShopController : MonoBehaviour
 
         SyManager.ArrayFree.Add(sy);
         SyManager.ArrayFree.Sort(SdsComparer.sortSy);
+        Waiter.FLAG_REFRESH_CARD_SY = true;
+        Waiter.FLAG_REFRESH_ON_SY = true;
+        Waiter.FLAG_REFRESH_SHOP = true;
     }
 }
