@@ -28,13 +28,6 @@ public class CardsTests : GameTest
         for (int i = 0; i < n; i++) Utils.getOneQhs(id);
     }
 
-    void Open(int tab)
-    {
-        scene.Get<OnClickController>().OnMenuClick(Scene.MENU_CARD);
-        scene.Get<OnClickController>().OnCardTopClick(tab);
-        Run(1);
-    }
-
     T Item<T>(string list, Func<T, bool> match) where T : Component
     {
         Transform t = scene.Find(list).transform;

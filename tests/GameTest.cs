@@ -32,6 +32,14 @@ public abstract class GameTest
         }
     }
 
+    /// <summary>The card menu, then the given card tab.</summary>
+    protected void Open(int tab)
+    {
+        scene.Get<OnClickController>().OnMenuClick(Scene.MENU_CARD);
+        scene.Get<OnClickController>().OnCardTopClick(tab);
+        Run(1);
+    }
+
     /// <summary>The first column of the first row, read back from the player's saved database.</summary>
     protected static string Saved(string db, string sql)
     {

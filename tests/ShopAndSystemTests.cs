@@ -78,7 +78,7 @@ public class ShopAndSystemTests : GameTest
     [Fact]
     public void GodShopSellsPurpleCardsForPurpleSouls()
     {
-        OpenRoleCards(); // listed once before the purchase
+        Open(Scene.CARD_SDS); // listed once before the purchase
         ShopController shop = OpenShop();
         BeanPlayer.SdsPurple = 650;
         BeanPlayer.SyPurple = 700;
@@ -111,12 +111,12 @@ public class ShopAndSystemTests : GameTest
         Assert.Contains("countSyPurple: 100", Screen());
 
         // both reach the card list and the handbook at once
-        OpenRoleCards();
+        Open(Scene.CARD_SDS);
         Assert.Contains("card_sds/mCurrPage: 1/1 (2)", Screen());
         scene.menus[Scene.MENU_TJ].isOn = true;
         Run(0.5f);
-        Assert.Contains("cardjiaose/role_96_face", Items(scene.Get<TJSdsManager>().parentSDS).Where(i => !i.mask.gameObject.activeSelf).Select(i => i.face.sprite.name));
-        Assert.Single(Items(scene.Get<TJSyManager>().parentSY), i => !i.mask.gameObject.activeSelf);
+        Assert.Contains("cardjiaose/role_96_face", Unmasked(scene.Get<TJSdsManager>().parentSDS));
+        Assert.Single(Unmasked(scene.Get<TJSyManager>().parentSY));
     }
 
     [Fact]
@@ -164,22 +164,25 @@ public class ShopAndSystemTests : GameTest
         string starter = Saved(BeanPlayer.NameDB, "select id from origin_sds");
         scene.menus[Scene.MENU_TJ].isOn = true;
         Run(0.5f);
-        Transform roles = scene.Get<TJSdsManager>().parentSDS, cloths = scene.Get<TJSyManager>().parentSY;
+        Assert.Equal(new[] { "cardjiaose/role_" + starter + "_face" }, Unmasked(scene.Get<TJSdsManager>().parentSDS)); // at once
+        Scene restarted = Restart(); // and from the save
+        restarted.menus[Scene.MENU_TJ].isOn = true;
+        Run(0.5f);
+        Transform roles = restarted.Get<TJSdsManager>().parentSDS, cloths = restarted.Get<TJSyManager>().parentSY;
         Assert.Equal(101, roles.childCount);
         Assert.Equal(94, cloths.childCount);
         BeanTjItem[] items = Items(roles);
-        Assert.Equal(new[] { "cardjiaose/role_" + starter + "_face" },
-            items.Where(i => !i.mask.gameObject.activeSelf).Select(i => i.face.sprite.name));
+        Assert.Equal(new[] { "cardjiaose/role_" + starter + "_face" }, Unmasked(roles));
         Assert.True(Items(cloths).All(i => i.mask.gameObject.activeSelf));
 
         items[0].btn.onClick.Invoke();
         Run(0.2f);
         Assert.True(MaskController.Get().Menu3);
-        Assert.True(scene.Find("Canvas/dialogs/sds_detail").activeSelf);
+        Assert.True(restarted.Find("Canvas/dialogs/sds_detail").activeSelf);
         Assert.Contains("Canvas/dialogs/sds_detail/sdsName: 雅典娜", Screen());
         cloths.GetChild(25).GetComponent<BeanTjItem>().btn.onClick.Invoke();
         Run(0.2f);
-        Assert.True(scene.Find("Canvas/dialogs/sy_detail").activeSelf);
+        Assert.True(restarted.Find("Canvas/dialogs/sy_detail").activeSelf);
         Assert.Contains("Canvas/dialogs/sy_detail/syName: 白羊座黄金圣衣", Screen());
     }
 
@@ -383,11 +386,20 @@ public class ShopAndSystemTests : GameTest
         return Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).GetComponent<BeanTjItem>()).ToArray();
     }
 
-    private void OpenRoleCards()
+    /// <summary>The faces of the handbook items shown without a mask.</summary>
+    private static string[] Unmasked(Transform list)
     {
-        scene.Get<OnClickController>().OnMenuClick(Scene.MENU_CARD);
-        scene.Get<OnClickController>().OnCardTopClick(Scene.CARD_SDS);
+        return Items(list).Where(i => !i.mask.gameObject.activeSelf).Select(i => i.face.sprite.name).ToArray();
+    }
+
+    /// <summary>The game started again on the same save folder, welcome button pressed.</summary>
+    private static Scene Restart()
+    {
+        Scene restarted = Scene.Build();
+        Host.Frame(Program.FRAME);
+        restarted.welcomeButton.onClick.Invoke();
         Run(1);
+        return restarted;
     }
 
     /// <summary>What the game writes to standard error (Debug.Log) while the action runs.</summary>
