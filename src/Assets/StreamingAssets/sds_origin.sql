@@ -1,9 +1,8 @@
 -- sds_origin.db (Consts.DB_ORIGIN_NAME): the player row and the card catalogs.
--- The build runs `sqlite3 assets/sds_origin.db < sds_origin.sql`.
+-- The build runs `cat card_tables.sql sds_origin.sql | sqlite3 assets/sds_origin.db`.
 -- Every column but guid is TEXT: the game quotes every value and reads it back
 -- with GetString; no NULLs (the parsers skip only empty strings).
--- origin_sds / origin_sy have the column order of BeanRole.ToString() /
--- BeanSy.ToString(); in the catalogs guid = id (the shop updates by guid).
+-- origin_sds / origin_sy (card_tables.sql): in the catalogs guid = id (the shop updates by guid).
 BEGIN;
 
 CREATE TABLE origin_player (guid INTEGER PRIMARY KEY AUTOINCREMENT, id TEXT, name TEXT,
@@ -13,25 +12,6 @@ CREATE TABLE origin_player (guid INTEGER PRIMARY KEY AUTOINCREMENT, id TEXT, nam
   sound TEXT, bgm TEXT);
 INSERT INTO origin_player VALUES (1, '1', 'test_1', '1', '0', '500000', '1500', '10', '0',
   '0', '0', '0', '0', '0', '0', '0', '0', '0', '0', '1', '1');
-
-CREATE TABLE origin_sds (guid INTEGER PRIMARY KEY AUTOINCREMENT, id TEXT, card_type TEXT,
-  card_base TEXT, name TEXT, lv TEXT, star TEXT, damage_min TEXT, damage_max TEXT,
-  bf_rate TEXT, bf_up TEXT, quality_min TEXT, quality_max TEXT, quality_curr TEXT,
-  up_sy_type TEXT, up_sy_rate TEXT, cloth_match TEXT, cloth_content TEXT, skill TEXT,
-  skill_id TEXT, skill_name TEXT, skill_lv TEXT, skill_used TEXT,
-  part_who_1 TEXT, part_which_1 TEXT, part_how_1 TEXT, part_what_1 TEXT,
-  part_who_2 TEXT, part_which_2 TEXT, part_how_2 TEXT, part_what_2 TEXT,
-  feel_6_rate TEXT, feel_6_who TEXT, feel_6_what TEXT, feel_6_how TEXT, feel_6_get TEXT,
-  feel_7_rate TEXT, feel_7_who TEXT, feel_7_what TEXT, feel_7_how TEXT, feel_7_get TEXT,
-  feel_8_rate TEXT, feel_8_who TEXT, feel_8_what TEXT, feel_8_how TEXT, feel_8_get TEXT,
-  feel_9_rate TEXT, feel_9_who TEXT, feel_9_what TEXT, feel_9_how TEXT, feel_9_get TEXT,
-  exp TEXT, exp_now TEXT, coin_now TEXT, detail TEXT, get TEXT, equipe TEXT,
-  equipe_sy TEXT, equipe_qhs TEXT, player_id TEXT, cost TEXT);
-
-CREATE TABLE origin_sy (guid INTEGER PRIMARY KEY AUTOINCREMENT, id TEXT, card_type TEXT,
-  card_base TEXT, name TEXT, lv TEXT, damage TEXT, up_type TEXT, up_rate TEXT, match TEXT,
-  cloth_content TEXT, star TEXT, quality_min TEXT, quality_max TEXT, quality_curr TEXT,
-  exp TEXT, exp_now TEXT, coin_now TEXT, get TEXT, equipe TEXT, player_id TEXT, cost TEXT);
 
 -- Base roles 96..196, one [title, person, cloth word] each:
 -- 96-114 purple (type 4), 115-154 gold (3; 143-154 the starter cards),

@@ -1,28 +1,8 @@
 -- test_1.db (BeanPlayer.NameDB of player "test_1"): the player's own cards, stones,
--- missions and arena. The build runs `sqlite3 assets/test_1.db < test_1.sql`.
+-- missions and arena. The build runs `cat card_tables.sql test_1.sql | sqlite3 assets/test_1.db`.
 -- Every column but guid is TEXT (the game quotes every value, reads with GetString).
--- origin_sds / origin_sy: the layout of sds_origin.sql (rows are inserted with
--- BeanRole.ToString() / BeanSy.ToString()); a new player starts with no card.
+-- origin_sds / origin_sy: card_tables.sql; a new player starts with no card.
 BEGIN;
-
-CREATE TABLE origin_sds (guid INTEGER PRIMARY KEY AUTOINCREMENT, id TEXT, card_type TEXT,
-  card_base TEXT, name TEXT, lv TEXT, star TEXT, damage_min TEXT, damage_max TEXT,
-  bf_rate TEXT, bf_up TEXT, quality_min TEXT, quality_max TEXT, quality_curr TEXT,
-  up_sy_type TEXT, up_sy_rate TEXT, cloth_match TEXT, cloth_content TEXT, skill TEXT,
-  skill_id TEXT, skill_name TEXT, skill_lv TEXT, skill_used TEXT,
-  part_who_1 TEXT, part_which_1 TEXT, part_how_1 TEXT, part_what_1 TEXT,
-  part_who_2 TEXT, part_which_2 TEXT, part_how_2 TEXT, part_what_2 TEXT,
-  feel_6_rate TEXT, feel_6_who TEXT, feel_6_what TEXT, feel_6_how TEXT, feel_6_get TEXT,
-  feel_7_rate TEXT, feel_7_who TEXT, feel_7_what TEXT, feel_7_how TEXT, feel_7_get TEXT,
-  feel_8_rate TEXT, feel_8_who TEXT, feel_8_what TEXT, feel_8_how TEXT, feel_8_get TEXT,
-  feel_9_rate TEXT, feel_9_who TEXT, feel_9_what TEXT, feel_9_how TEXT, feel_9_get TEXT,
-  exp TEXT, exp_now TEXT, coin_now TEXT, detail TEXT, get TEXT, equipe TEXT,
-  equipe_sy TEXT, equipe_qhs TEXT, player_id TEXT, cost TEXT);
-
-CREATE TABLE origin_sy (guid INTEGER PRIMARY KEY AUTOINCREMENT, id TEXT, card_type TEXT,
-  card_base TEXT, name TEXT, lv TEXT, damage TEXT, up_type TEXT, up_rate TEXT, match TEXT,
-  cloth_content TEXT, star TEXT, quality_min TEXT, quality_max TEXT, quality_curr TEXT,
-  exp TEXT, exp_now TEXT, coin_now TEXT, get TEXT, equipe TEXT, player_id TEXT, cost TEXT);
 
 -- Stones: id = 5 * (level - 1) + kind + 1, kind = target = Consts.type_qhs index;
 -- card_type by level as BeanComCol groups them; rate (percent) grows with the level;
