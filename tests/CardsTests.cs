@@ -13,13 +13,13 @@ public class CardsTests : GameTest
 
     static void GiveRoles(int id, int n)
     {
-        for (int i = 0; i < n; i++) Utils.GetOneSds(id, 1);
+        for (int i = 0; i < n; i++) Utils.GetOneSds(id, RoleManager.OriginRole[id].Quality_curr);
         Waiter.FLAG_REFRESH_CARD_SDS = true;
     }
 
     static void GiveCloths(int id, int n)
     {
-        for (int i = 0; i < n; i++) Utils.GetOneSy(id, 1);
+        for (int i = 0; i < n; i++) Utils.GetOneSy(id, SyManager.OriginSy[id].Quality_curr);
         Waiter.FLAG_REFRESH_CARD_SY = true;
     }
 
@@ -90,7 +90,8 @@ public class CardsTests : GameTest
         Sure();
         Shows("card_sds/mCurrPage: 1/1 (30)");
         Shows("home_top/_coins: 500480");
-        Assert.Equal("500480|30", Player("coins || '|' || sds_purple"));
+        Assert.Equal("500480", Player("coins"));
+        Assert.InRange(int.Parse(Player("sds_purple")), 60, 80); // star 0: cost / 10 + 2 × (15..25)
         Assert.Equal("0", Db("select count(*) from origin_sds where id='103'"));
 
         Click(Btn("Canvas/panel_card/card_sds/batch_sale"));
@@ -114,7 +115,8 @@ public class CardsTests : GameTest
         Shows("tip/dialog/content: 确认要出售该卡牌吗？");
         Sure();
         Shows("card_sy/mCurrPage: 1/1 (30)");
-        Assert.Equal("500480|60", Player("coins || '|' || sy_purple"));
+        Assert.Equal("500480", Player("coins"));
+        Assert.InRange(int.Parse(Player("sy_purple")), 90, 110); // star 0: cost / 10 + 2 × (15..25)
         Assert.Equal("0", Db("select count(*) from origin_sy where id='100'"));
 
         Click(Cloth("天马座青铜圣衣").btn_sale); // no confirm for a bronze cloth
@@ -181,6 +183,13 @@ public class CardsTests : GameTest
         Assert.Equal("500120", Player("coins"));
         Assert.Equal("0", Db("select count(*) from origin_sds where id='182'"));
         Shows("card_sds/mCurrPage: 1/1 (1)");
+
+        GiveRoles(103, 1); // a purple base card, after a confirm: its star's purple souls
+        Run(0.5f);
+        Click(Role("修普诺斯").btn_role);
+        Click(detail.change);
+        Sure();
+        Assert.InRange(int.Parse(Player("sds_purple")), 60, 80);
     }
 
     [Fact]
@@ -204,6 +213,13 @@ public class CardsTests : GameTest
         Assert.Equal("500120", Player("coins"));
         Assert.Equal("0", Db("select count(*) from origin_sy"));
         Assert.True(Active("Canvas/panel_card/card_sy/empty"));
+
+        GiveCloths(100, 1); // a purple base cloth, after a confirm: its star's purple souls
+        Run(0.5f);
+        Click(Cloth("阿波罗神衣").btn_role);
+        Click(detail.change);
+        Sure();
+        Assert.InRange(int.Parse(Player("sy_purple")), 90, 110);
     }
 
     [Fact]
@@ -252,6 +268,7 @@ public class CardsTests : GameTest
         Assert.Equal("499600", Player("coins"));
         Shows("home_top/_coins: 499600");
 
+        Click(RoleMaterial("骷髅兵·甲").btn, 0.1f); // picked, then the quality panel
         Click(update.btnSwitch, 0.1f);
         Click(update.tapCoin); // (100 - 90 + 1) × type 1 × 400 coins: +1..2
         int quality = int.Parse(Db("select quality_curr from origin_sds where id='182'"));
@@ -261,6 +278,16 @@ public class CardsTests : GameTest
         Click(update.tapCrystal); // to the max for (110 - quality) crystals
         Assert.Equal("110", Db("select quality_curr from origin_sds where id='182'"));
         Assert.Equal((1500 - 110 + quality).ToString(), Player("crystals"));
+
+        RoleManager.ArrayFree.Find(r => r.Id == 182).Lv = 49; // one below the cap of 50
+        RoleManager.ArrayFree.Find(r => r.Id == 211).Exp_now = 100000; // more than two levels
+        Click(update.btnSwitch, 0.1f); // back: the pick is dropped, not deleted uncredited
+        Click(update.update);
+        Assert.Equal("1", Db("select count(*) from origin_sds where id='211'"));
+        Click(RoleMaterial("骷髅兵·甲").btn, 0.1f);
+        Shows("sds_update/lv: LV 50");
+        Click(update.update);
+        Assert.Equal("50", Db("select lv from origin_sds where id='182'"));
     }
 
     [Fact]
@@ -282,12 +309,17 @@ public class CardsTests : GameTest
         Click(ClothMaterial("天龙座青铜圣衣").btn, 0.1f);
         Shows("sy_update/lv: LV 3");
         Shows("sy_update/cost: 400");
+        BeanPlayer.Coins = 399; // short of the cost: nothing happens
+        Click(update.update);
+        Assert.Equal("3", Db("select count(*) from origin_sy where id='176'"));
+        BeanPlayer.Coins = 500000;
         Click(update.update);
         Assert.Equal("3|20", Db("select lv || '|' || exp from origin_sy where id='175'"));
         Assert.Equal("1", Db("select count(*) from origin_sy where id='176'"));
         Assert.Equal("499600", Player("coins"));
         Shows("home_top/_coins: 499600");
 
+        Click(ClothMaterial("天龙座青铜圣衣").btn, 0.1f);
         Click(update.btnSwitch, 0.1f);
         Click(update.tapCoin);
         int quality = int.Parse(Db("select quality_curr from origin_sy where id='175'"));
@@ -297,6 +329,16 @@ public class CardsTests : GameTest
         Click(update.tapCrystal);
         Assert.Equal("110", Db("select quality_curr from origin_sy where id='175'"));
         Assert.Equal((1500 - 110 + quality).ToString(), Player("crystals"));
+
+        SyManager.ArrayFree.Find(s => s.Id == 175).Lv = 49;
+        SyManager.ArrayFree.Find(s => s.Id == 176).Exp_now = 100000;
+        Click(update.btnSwitch, 0.1f);
+        Click(update.update);
+        Assert.Equal("1", Db("select count(*) from origin_sy where id='176'"));
+        Click(ClothMaterial("天龙座青铜圣衣").btn, 0.1f);
+        Shows("sy_update/lv: LV 50");
+        Click(update.update);
+        Assert.Equal("50", Db("select lv from origin_sy where id='175'"));
     }
 
     [Fact]

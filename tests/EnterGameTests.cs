@@ -11,5 +11,9 @@ public class EnterGameTests : GameTest
         Assert.Equal("1", Saved(BeanPlayer.NameDB, "select count(*) from origin_sds"));
         Assert.Same(AudioController.Get().mainBg, AudioController.Get().bgmPlayer.clip);
         Assert.True(AudioController.Get().bgmPlayer.isPlaying);
+
+        DBManager.Get().GetDB(BeanPlayer.NameDB).ExecuteUpdate("update origin_sds set detail=NULL"); // a NULL column is skipped
+        RoleManager.Init();
+        Assert.Single(RoleManager.ArrayFree);
     }
 }

@@ -149,6 +149,13 @@ public class FightTests : GameTest
         Assert.True(skill.wordBorder.gameObject.activeSelf);
         Assert.True(skill.skillAnimator.gameObject.activeSelf);
         Assert.Equal(role.Skill_id, skill.skillAnimator.lastPlayedState);
+
+        role = (BeanRole)Tools.CloneObject(role); // a two-word name after a three-word one
+        role.SkillName = words[0] + "-" + words[1];
+        skill.PlayAnim(new FightRecord(role, 100, 50, 0, 150, 300), 1);
+        Run(2);
+        Assert.False(skill.word3.gameObject.activeSelf);
+        Assert.True(skill.wordBorder.gameObject.activeSelf);
     }
 
     // ------------------------------------------------------------------ rules
@@ -178,6 +185,22 @@ public class FightTests : GameTest
         Assert.Equal("1", Saved(Consts.DB_ORIGIN_NAME, "select lv from origin_player"));
         Assert.Equal("0", Saved(BeanPlayer.NameDB, "select state from mission where guid=1"));
         Assert.Equal("1", Saved(BeanPlayer.NameDB, "select count(*) from origin_sds"));
+    }
+
+    [Fact]
+    public void ABossOnlyMissionWonDropsNoMinion()
+    {
+        Execute(BeanPlayer.NameDB, "update mission set boss='186', count='1' where guid=1");
+        PutStarterOnTeam();
+        RoleManager.ArrayOn[0].D_min = RoleManager.ArrayOn[0].D_max = 1000000;
+        UnityEngine.Random.InitState(1); // one minion drop rolled
+        StartFirstMission();
+        Run(3);
+        Fight.skip.onClick.Invoke();
+        Run(0.1f);
+        Continue(3);
+        Assert.True(Fight.containerCard.activeSelf);
+        Assert.DoesNotContain(RoleManager.ArrayFree, r => r.Id > 200 && r.Id < 300);
     }
 
     [Fact]

@@ -94,7 +94,10 @@ public class TeamTests : GameTest
         PutRole(0, Name(143));
         Assert.Equal(Name(143), Row(0).role_name.text);
         Assert.DoesNotContain(RED, Row(0).extra.text);
+        int clicks = 0; // an open row raises one click, however often the team was shown
+        Row(1).OnItemClick += (sender, args) => clicks++;
         PutRole(1, Name(144));
+        Assert.Equal(1, clicks);
         Assert.Contains(RED + "【同伴·", Row(0).extra.text);
         Assert.Contains(RED + "【同伴·", Row(1).extra.text);
 
@@ -309,12 +312,12 @@ public class TeamTests : GameTest
 
     private static void Give(int id)
     {
-        Utils.GetOneSds(id, 1);
+        Utils.GetOneSds(id, RoleManager.OriginRole[id].Quality_curr);
     }
 
     private static void GiveCloth(int id)
     {
-        Utils.GetOneSy(id, 1);
+        Utils.GetOneSy(id, SyManager.OriginSy[id].Quality_curr);
     }
 
     private static string Name(int id)

@@ -44,6 +44,7 @@ public class SkillController : MonoBehaviour {
         try
         {
             string[] arrays = role.SkillName.Split('-');
+            names = new string[3];
             for (int i = 0; i < arrays.Length; i++)
             {
                 if (i < names.Length)

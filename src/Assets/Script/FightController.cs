@@ -1131,7 +1131,7 @@ public class FightController : MonoBehaviour {
             }
             int countR = UnityEngine.Random.Range(0, 2);
             Debug.Log("小兵： " + countR);
-            for (int i = 0; i < countR; i++) {
+            for (int i = 0; oneEnemy != null && i < countR; i++) {
                 BeanCardReward reward = new BeanCardReward();
                 var roleEnemy = (BeanRole)Tools.CloneObject(RoleManager.OriginRole[oneEnemy.Id]);
                 roleEnemy.Quality_curr = UnityEngine.Random.Range(roleEnemy.Quality_min, roleEnemy.Quality_max);

@@ -345,7 +345,6 @@ public class SDSDetailController : MonoBehaviour
 				{
 					num = (int)((float)(int.Parse(this.tempRole.Cost) / 10) + Mathf.Pow(2f, (float)(this.tempRole.Star + 1)) * UnityEngine.Random.Range(15, 26));
 				}
-				num = int.Parse(this.tempRole.Cost) / 10;
 			}
 			BeanPlayer.SdsPurple += num;
 			Waiter.FLAG_REFRESH_PLAYER = true;

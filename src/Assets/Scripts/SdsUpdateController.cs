@@ -254,6 +254,7 @@ public class SdsUpdateController : MonoBehaviour
             panelQuality.SetActive(false);
             panelUpdate.SetActive(true);
             btnSwitch.image.sprite = Utils.LoadSprite("cardImage/button_upsort");
+            Show();
         }
     }
 
@@ -384,7 +385,7 @@ public class SdsUpdateController : MonoBehaviour
             item.SetData(card, args.arg1, true);
             selectedSds.Add(args.arg1, card);
             expSum += cardList[args.arg1].Exp_now;
-            while (expSum >= Data.Exp2Up(tempLv, role.Type))
+            while (expSum >= Data.Exp2Up(tempLv, role.Type) && tempLv < Utils.CardLvMax(role.Type, role.Star))
             {
                 expSum -= Data.Exp2Up(tempLv, role.Type);
                 tempLv++;

@@ -316,7 +316,6 @@ public class SYDetailController : MonoBehaviour
                 {
                     sp = (int)(int.Parse(tempSy.Cost) / 10 + Mathf.Pow(2, tempSy.Star + 1) * UnityEngine.Random.Range(15, 26));
                 }
-                sp = int.Parse(tempSy.Cost) / 10;
             }
             BeanPlayer.SyPurple += sp;
             Waiter.FLAG_REFRESH_PLAYER = true;

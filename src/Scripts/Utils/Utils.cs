@@ -163,7 +163,7 @@ public class Utils
 
         for (int i = 0; i < sdr.FieldCount; i++)
         {
-            if (sdr.GetValue(i) == null || sdr.GetValue(i).Equals(string.Empty))
+            if (sdr.IsDBNull(i) || sdr.GetValue(i).Equals(string.Empty))
             {
                 continue;
             }
@@ -423,7 +423,7 @@ public class Utils
 
         for (int i = 0; i < sdr.FieldCount; i++)
         {
-            if (sdr.GetValue(i) == null || sdr.GetValue(i).Equals(string.Empty))
+            if (sdr.IsDBNull(i) || sdr.GetValue(i).Equals(string.Empty))
             {
                 continue;
             }
@@ -527,7 +527,7 @@ public class Utils
 
         for (int i = 0; i < sdr.FieldCount; i++)
         {
-            if (sdr.GetValue(i) == null || sdr.GetValue(i).Equals(string.Empty))
+            if (sdr.IsDBNull(i) || sdr.GetValue(i).Equals(string.Empty))
             {
                 continue;
             }
@@ -583,7 +583,7 @@ public class Utils
 
         for (int i = 0; i < sdr.FieldCount; i++)
         {
-            if (sdr.GetValue(i) == null || sdr.GetValue(i).Equals(string.Empty))
+            if (sdr.IsDBNull(i) || sdr.GetValue(i).Equals(string.Empty))
             {
                 continue;
             }
@@ -619,7 +619,7 @@ public class Utils
 
         for (int i = 0; i < sdr.FieldCount; i++)
         {
-            if (sdr.GetValue(i) == null || sdr.GetValue(i).Equals(string.Empty))
+            if (sdr.IsDBNull(i) || sdr.GetValue(i).Equals(string.Empty))
             {
                 continue;
             }
@@ -676,7 +676,7 @@ public class Utils
 
         for (int i = 0; i < sdr.FieldCount; i++)
         {
-            if (sdr.GetValue(i) == null || sdr.GetValue(i).Equals(string.Empty))
+            if (sdr.IsDBNull(i) || sdr.GetValue(i).Equals(string.Empty))
             {
                 continue;
             }
@@ -733,6 +733,7 @@ public class Utils
     public static void GetOneSds(int id, int quality = 0)
     {
         BeanRole role = (BeanRole)Tools.CloneObject(RoleManager.OriginRole[id]);
+        role.Quality_curr = quality;
         if (quality <= 0)
         {
             role.Quality_curr = Random.Range(role.Quality_min, role.Quality_max + 1);
@@ -752,6 +753,7 @@ public class Utils
     public static void GetOneSy(int id, int quality = 0)
     {
         BeanSy role = (BeanSy)Tools.CloneObject(SyManager.OriginSy[id]);
+        role.Quality_curr = quality;
         if (quality <= 0)
         {
             role.Quality_curr = Random.Range(role.Quality_min, role.Quality_max + 1);

@@ -23,7 +23,7 @@ public class SqliteCmd  {
     }
 
     public static string SQL_CHECK_SY_TEAM(){
-        return string.Format("select * from 'origin_sy' where equipe!='0' order by 'equipe' asc");
+        return string.Format("select * from 'origin_sy' where equipe!='0' order by cast(equipe as integer) asc");
     }
 
     public static string SQL_CHECK_SY_ALL(){

@@ -213,6 +213,7 @@ public class SyUpdateController : MonoBehaviour
             panelQuality.SetActive(false);
             panelUpdate.SetActive(true);
             btnSwitch.image.sprite = Utils.LoadSprite("cardImage/button_upsort");
+            Show();
         }
     }
 
@@ -285,6 +286,10 @@ public class SyUpdateController : MonoBehaviour
         {
             return;
         }
+        if (costCoinTemp > BeanPlayer.Coins)
+        {
+            return;
+        }
         string guids = string.Empty;
         foreach (int key in selectedSy.Keys)
         {
@@ -334,7 +339,7 @@ public class SyUpdateController : MonoBehaviour
             script.SetData(card, args.arg1, true);
             selectedSy.Add(args.arg1, card);
             expSum += card.Exp_now;
-            while (expSum >= Data.Exp2Up(tempLv, sy.Type))
+            while (expSum >= Data.Exp2Up(tempLv, sy.Type) && tempLv < Utils.CardLvMax(sy.Type, sy.Star))
             {
                 expSum -= Data.Exp2Up(tempLv, sy.Type);
                 tempLv++;

@@ -32,6 +32,7 @@ public class TJSdsManager : MonoBehaviour {
     {
         int count = 0;
         while(sdsPrefabs.Count > RoleManager.OriginRole.Count){
+            Destroy (sdsPrefabs [sdsPrefabs.Count - 1]);
             sdsPrefabs.RemoveAt (sdsPrefabs.Count - 1);
         }
         foreach (BeanRole role in RoleManager.OriginRole.Values)

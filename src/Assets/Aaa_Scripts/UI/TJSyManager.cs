@@ -30,6 +30,7 @@ public class TJSyManager : MonoBehaviour {
     {
         int count = 0;
         while(syPrefabs.Count > SyManager.OriginSy.Count){
+            Destroy (syPrefabs [syPrefabs.Count - 1]);
             syPrefabs.RemoveAt (syPrefabs.Count - 1);
         }
         foreach (BeanSy sy in SyManager.OriginSy.Values)

@@ -259,6 +259,9 @@ public class BeanCardTeamItem : MonoBehaviour
                 qhs_border.enabled = false;
                 qhs_face.sprite = Utils.LoadSprite(Consts.CARD_FACE_LOCK());
 
+                btn_role.onClick.RemoveAllListeners();
+                btn_sy.onClick.RemoveAllListeners();
+                btn_qhs.onClick.RemoveAllListeners();
                 btn_role.onClick.AddListener(() =>{
                     this.OnClick(TEAM_ON_CAN, CLICK_TYPE_ROLE);
                 });

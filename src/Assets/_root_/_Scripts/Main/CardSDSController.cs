@@ -138,6 +138,7 @@ public class CardSDSController : MonoBehaviour
                                     try
                                     {
                                         BeanPlayer.SdsPurple += (int)Mathf.Pow(2, cardList[args.arg1].Star) * int.Parse(cardList[args.arg1].Cost) * 8 / 10;
+                                        DBManager.Get().GetDB(Consts.DB_ORIGIN_NAME).ExecuteUpdate(SqliteCmd.SQL_UPDATE_PLAYER_INFO("sds_purple=" + BeanPlayer.SdsPurple, BeanPlayer.Name));
                                         Waiter.FLAG_REFRESH_PLAYER = true;
                                     }
                                     catch
@@ -193,7 +194,6 @@ public class CardSDSController : MonoBehaviour
             {
                 temp = (int)(int.Parse(role.Cost) / 10 + Mathf.Pow(2, role.Star + 1) * UnityEngine.Random.Range(15, 26));
             }
-            temp = int.Parse(role.Cost) / 10;
         }
         BeanPlayer.SdsPurple += temp;
         RoleManager.ArrayFree.Remove(role);

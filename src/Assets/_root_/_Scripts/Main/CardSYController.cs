@@ -160,8 +160,6 @@ public class CardSYController : MonoBehaviour
                 {
                     temp = (int)(int.Parse(sy.Cost) / 10 + Mathf.Pow(2, sy.Star + 1) * Random.Range(15, 26));
                 }
-
-                temp = int.Parse(sy.Cost) / 10;
             }
             BeanPlayer.SyPurple += temp;
             Waiter.FLAG_REFRESH_PLAYER = true;
