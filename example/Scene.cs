@@ -623,6 +623,7 @@ public class Scene
         }
         GameObject go = Obj(name, parent, active);
         if (type == typeof(GameObject)) return go;
+        if (typeof(Transform).IsAssignableFrom(type)) return go.transform;
         if (typeof(Selectable).IsAssignableFrom(type)) go.AddComponent<Image>();
         return go.AddComponent(type);
     }
