@@ -55,7 +55,7 @@ public class SDSDetailController : MonoBehaviour
 	public void SetData(int route, BeanRole role)
 	{
 		this.route = route;
-		base.StartCoroutine(this.RefreshView(role));
+		StartCoroutine(this.RefreshView(role));
 	}
 
 	private void Awake()
@@ -72,75 +72,75 @@ public class SDSDetailController : MonoBehaviour
 		this.role_face.sprite = Utils.LoadSprite(Consts.CARD_ROLE_BODY(role.Id));
 		this.goder.SetActive(role.Star >= 5);
 		Utils.ShowStars(this.stars, role.Star);
-		this.lv.maxValue = (float)(role.Lv * role.Lv * 20);
-		this.lv.value = (float)role.Exp;
+		this.lv.maxValue = role.Lv * role.Lv * 20;
+		this.lv.value = role.Exp;
 		this.lv_num.text = "LV " + role.Lv;
 		int[] array = Data.RoleData(role, null, null, false);
 		this.damage.text = string.Format("{0}最小值{1} 最大值 {2}", Consts.TEXT_RICH_COLOR("战斗力:", "#FF0000"), array[0] + string.Empty, array[1] + string.Empty);
-		this.xyz.text = string.Format("{0}{1}% 爆 {2}%伤", Consts.TEXT_RICH_COLOR("小宇宙:", "#FF0000"), ((float)array[2] / 10f).ToString("0.0"), ((float)array[3] / 10f).ToString("0.0"));
+		this.xyz.text = string.Format("{0}{1}% 爆 {2}%伤", Consts.TEXT_RICH_COLOR("小宇宙:", "#FF0000"), (array[2] / 10f).ToString("0.0"), (array[3] / 10f).ToString("0.0"));
 		this.description.text = role.Detail;
 		this.quality.text = "卡牌品质 " + role.Quality_curr;
-		string text = string.Format("{0}{1}", Utils.getTitle(role.Cloth_content), Utils.getContent(role.Cloth_content));
-		string text2 = string.Empty;
+		string clothText = string.Format("{0}{1}", Utils.getTitle(role.Cloth_content), Utils.getContent(role.Cloth_content));
+		string skillText = string.Empty;
 		if (!string.IsNullOrEmpty(role.Skill))
 		{
-			text2 = string.Format("{0}{1}({2}级)", Utils.getTitle(role.Skill), Utils.getContent(role.Skill), role.Skill_lv);
+			skillText = string.Format("{0}{1}({2}级)", Utils.getTitle(role.Skill), Utils.getContent(role.Skill), role.Skill_lv);
 		}
-		string text3 = string.Empty;
-		string text4 = string.Empty;
-		string text5 = string.Empty;
-		string text6 = string.Empty;
-		string text7 = string.Empty;
-		string text8 = string.Empty;
-		string text9 = string.Empty;
+		string part1Text = string.Empty;
+		string part2Text = string.Empty;
+		string feel6Text = string.Empty;
+		string feel7Text = string.Empty;
+		string feel8Text = string.Empty;
+		string feel9Text = string.Empty;
+		string awakeText = string.Empty;
 		if (!string.IsNullOrEmpty(role.Part_who_1))
 		{
-			text3 = string.Format("{0}{1}", Utils.getTitle(role.Part_what_1), Utils.getContent(role.Part_what_1));
+			part1Text = string.Format("{0}{1}", Utils.getTitle(role.Part_what_1), Utils.getContent(role.Part_what_1));
 		}
 		if (!string.IsNullOrEmpty(role.Part_who_2))
 		{
-			text4 = string.Format("{0}{1}", Utils.getTitle(role.Part_what_2), Utils.getContent(role.Part_what_2));
+			part2Text = string.Format("{0}{1}", Utils.getTitle(role.Part_what_2), Utils.getContent(role.Part_what_2));
 		}
 		if (this.tempRole.Equipe > 0)
 		{
-			foreach (BeanSy current in SyManager.ArrayTeam)
+			foreach (BeanSy sy in SyManager.ArrayTeam)
 			{
-				if (current.Equipe == this.tempRole.Equipe)
+				if (sy.Equipe == this.tempRole.Equipe)
 				{
-					text = Consts.TEXT_RICH_COLOR(text, "#FF0000");
+					clothText = Consts.TEXT_RICH_COLOR(clothText, "#FF0000");
 					break;
 				}
 			}
 			if (Data.IsPartMatch1(this.tempRole))
 			{
-				text3 = Consts.TEXT_RICH_COLOR(text3, "#FF0000");
+				part1Text = Consts.TEXT_RICH_COLOR(part1Text, "#FF0000");
 			}
 			if (Data.IsPartMatch2(this.tempRole))
 			{
-				text4 = Consts.TEXT_RICH_COLOR(text4, "#FF0000");
+				part2Text = Consts.TEXT_RICH_COLOR(part2Text, "#FF0000");
 			}
 		}
 		if (this.tempRole.Star > 0 && this.tempRole.Feel_6_rate > 0)
 		{
-			text5 = Consts.TEXT_RICH_COLOR(Utils.ParseFeel(0, this.tempRole.Feel_6_rate, this.tempRole.Feel_6_who, this.tempRole.Feel_6_what, this.tempRole.Feel_6_how), "#008B8B");
+			feel6Text = Consts.TEXT_RICH_COLOR(Utils.ParseFeel(0, this.tempRole.Feel_6_rate, this.tempRole.Feel_6_who, this.tempRole.Feel_6_what, this.tempRole.Feel_6_how), "#008B8B");
 		}
 		if (this.tempRole.Star > 1 && this.tempRole.Feel_7_rate > 0)
 		{
-			text6 = Consts.TEXT_RICH_COLOR(Utils.ParseFeel(1, this.tempRole.Feel_7_rate, this.tempRole.Feel_7_who, this.tempRole.Feel_7_what, this.tempRole.Feel_7_how), "#C0C0C0");
+			feel7Text = Consts.TEXT_RICH_COLOR(Utils.ParseFeel(1, this.tempRole.Feel_7_rate, this.tempRole.Feel_7_who, this.tempRole.Feel_7_what, this.tempRole.Feel_7_how), "#C0C0C0");
 		}
 		if (this.tempRole.Star > 2 && this.tempRole.Feel_8_rate > 0)
 		{
-			text7 = Consts.TEXT_RICH_COLOR(Utils.ParseFeel(2, this.tempRole.Feel_8_rate, this.tempRole.Feel_8_who, this.tempRole.Feel_8_what, this.tempRole.Feel_8_how), "#DAA520");
+			feel8Text = Consts.TEXT_RICH_COLOR(Utils.ParseFeel(2, this.tempRole.Feel_8_rate, this.tempRole.Feel_8_who, this.tempRole.Feel_8_what, this.tempRole.Feel_8_how), "#DAA520");
 		}
 		if (this.tempRole.Star > 3 && this.tempRole.Type > 2)
 		{
-			text8 = Consts.TEXT_RICH_COLOR("【第九感】必杀技爆发率提高3倍", "#9370DB");
+			feel9Text = Consts.TEXT_RICH_COLOR("【第九感】必杀技爆发率提高3倍", "#9370DB");
 		}
 		if (this.tempRole.Star > 4 && this.tempRole.Type > 2)
 		{
-			text9 = Consts.TEXT_RICH_COLOR("【圣衣觉醒】人物和圣衣战力各提升50%", "#FF0000");
+			awakeText = Consts.TEXT_RICH_COLOR("【圣衣觉醒】人物和圣衣战力各提升50%", "#FF0000");
 		}
-		this.extra.text = ((!string.IsNullOrEmpty(text)) ? (text + "\n") : string.Empty) + ((!string.IsNullOrEmpty(text2)) ? (text2 + "\n") : string.Empty) + ((!string.IsNullOrEmpty(text3)) ? (text3 + "\n") : string.Empty) + ((!string.IsNullOrEmpty(text4)) ? (text4 + "\n") : string.Empty) + ((!string.IsNullOrEmpty(text5)) ? (text5 + "\n") : string.Empty) + ((!string.IsNullOrEmpty(text6)) ? (text6 + "\n") : string.Empty) + ((!string.IsNullOrEmpty(text7)) ? (text7 + "\n") : string.Empty) + ((!string.IsNullOrEmpty(text8)) ? (text8 + "\n") : string.Empty) + ((!string.IsNullOrEmpty(text9)) ? text9 : string.Empty);
+		this.extra.text = ((!string.IsNullOrEmpty(clothText)) ? (clothText + "\n") : string.Empty) + ((!string.IsNullOrEmpty(skillText)) ? (skillText + "\n") : string.Empty) + ((!string.IsNullOrEmpty(part1Text)) ? (part1Text + "\n") : string.Empty) + ((!string.IsNullOrEmpty(part2Text)) ? (part2Text + "\n") : string.Empty) + ((!string.IsNullOrEmpty(feel6Text)) ? (feel6Text + "\n") : string.Empty) + ((!string.IsNullOrEmpty(feel7Text)) ? (feel7Text + "\n") : string.Empty) + ((!string.IsNullOrEmpty(feel8Text)) ? (feel8Text + "\n") : string.Empty) + ((!string.IsNullOrEmpty(feel9Text)) ? (feel9Text + "\n") : string.Empty) + ((!string.IsNullOrEmpty(awakeText)) ? awakeText : string.Empty);
 		this.coin.text = role.Coin_now + string.Empty;
 		this.exp.text = role.Exp_now + string.Empty;
 		this.update.onClick.RemoveAllListeners();
@@ -148,12 +148,12 @@ public class SDSDetailController : MonoBehaviour
 		this.change.onClick.RemoveAllListeners();
 		switch (this.route)
 		{
-		case 1:
+		case ROUTE_DETAIL:
 			this.update.gameObject.SetActive(false);
 			this.improve.gameObject.SetActive(false);
 			this.change.gameObject.SetActive(false);
 			break;
-		case 2:
+		case ROUTE_CARD_ON:
 			this.update.gameObject.SetActive(true);
 			this.improve.gameObject.SetActive(true);
 			this.change.gameObject.SetActive(true);
@@ -171,7 +171,7 @@ public class SDSDetailController : MonoBehaviour
 				this.OnSureClick();
 			});
 			break;
-		case 3:
+		case ROUTE_CARD_ZR:
 			this.update.gameObject.SetActive(true);
 			this.improve.gameObject.SetActive(true);
 			this.change.image.sprite = Utils.LoadSprite("cardImage/button_detail_change");
@@ -189,7 +189,7 @@ public class SDSDetailController : MonoBehaviour
 			});
 			this.change.gameObject.SetActive(true);
 			break;
-		case 4:
+		case ROUTE_CARD_SDS:
 			this.update.gameObject.SetActive(true);
 			this.improve.gameObject.SetActive(true);
 			this.change.gameObject.SetActive(true);
@@ -249,7 +249,7 @@ public class SDSDetailController : MonoBehaviour
 		Debug.Log("sds detail OnChangeClick");
 		MaskController.Get().Menu3 = false;
 		MaskController.Get().Menu2 = true;
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 		this.changeFab.SetActive(true);
 		Waiter.FLAG_REFRESH_ON_SDS = true;
 	}
@@ -257,9 +257,9 @@ public class SDSDetailController : MonoBehaviour
 	public void OnSureClick()
 	{
 		Debug.Log("sds detail OnSureClick");
-		foreach (BeanRole current in RoleManager.ArrayOn)
+		foreach (BeanRole role in RoleManager.ArrayOn)
 		{
-			if (current.Type == 4 && current.Id == this.tempRole.Id && current.Role_base == 1)
+			if (role.Type == 4 && role.Id == this.tempRole.Id && role.Role_base == 1)
 			{
 				Tip.Get().Show(string.Empty, "相同紫卡圣斗士只能上一张", null, null);
 				return;
@@ -284,8 +284,8 @@ public class SDSDetailController : MonoBehaviour
 		DBManager.Get().Disconnect(false);
 		RoleManager.ArrayFree.Remove(this.tempRole);
 		RoleManager.ArrayOn.Add(this.tempRole);
-		RoleManager.ArrayOn.Sort(new Comparison<BeanRole>(SdsComparer.sortSdsOn));
-		RoleManager.ArrayFree.Sort(new Comparison<BeanRole>(SdsComparer.sortSds));
+		RoleManager.ArrayOn.Sort(SdsComparer.sortSdsOn);
+		RoleManager.ArrayFree.Sort(SdsComparer.sortSds);
 		Waiter.FLAG_REFRESH_CARD_SDS = true;
 		Waiter.FLAG_REFRESH_CARD_ZR = true;
 		Waiter.FLAG_REFRESH_ON_SDS = true;
@@ -293,7 +293,7 @@ public class SDSDetailController : MonoBehaviour
 		Waiter.FLAG_REFRESH_MAIN_TEAM = true;
 		Waiter.FLAG_REFRESH_PLAYER = true;
 		Waiter.FLAG_REFRESH_PLAYER_WITH_DAMAGE = true;
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 
 	public void OnSaleClick()
@@ -320,53 +320,47 @@ public class SDSDetailController : MonoBehaviour
 	private void Sale()
 	{
 		BeanPlayer.Coins += this.tempRole.Coin_now;
-		if (BeanPlayer.Coins > 999999999L)
+		if (BeanPlayer.Coins > Consts.COUNT_COIN_MAX)
 		{
-			BeanPlayer.Coins = 999999999L;
+			BeanPlayer.Coins = Consts.COUNT_COIN_MAX;
 		}
 		try
 		{
-			int num = 0;
+			int purple = 0;
 			if (this.tempRole.Type == 3 && this.tempRole.Role_base == 1)
 			{
-				num = (int)(Mathf.Pow(2f, (float)this.tempRole.Star) * UnityEngine.Random.Range(15, 26));
+				purple = (int)(Mathf.Pow(2, this.tempRole.Star) * UnityEngine.Random.Range(15, 26));
 			}
 			else if (this.tempRole.Type == 4 && this.tempRole.Role_base == 1)
 			{
 				if (this.tempRole.Star == 5)
 				{
-					num = int.Parse(this.tempRole.Cost) / 10 * 4 + 32 * UnityEngine.Random.Range(15, 26);
+					purple = int.Parse(this.tempRole.Cost) / 10 * 4 + 32 * UnityEngine.Random.Range(15, 26);
 				}
 				else if (this.tempRole.Star == 4)
 				{
-					num = int.Parse(this.tempRole.Cost) / 10 * 2 + 16 * UnityEngine.Random.Range(15, 26);
+					purple = int.Parse(this.tempRole.Cost) / 10 * 2 + 16 * UnityEngine.Random.Range(15, 26);
 				}
 				else
 				{
-					num = (int)((float)(int.Parse(this.tempRole.Cost) / 10) + Mathf.Pow(2f, (float)(this.tempRole.Star + 1)) * UnityEngine.Random.Range(15, 26));
+					purple = (int)(int.Parse(this.tempRole.Cost) / 10 + Mathf.Pow(2, this.tempRole.Star + 1) * UnityEngine.Random.Range(15, 26));
 				}
 			}
-			BeanPlayer.SdsPurple += num;
+			BeanPlayer.SdsPurple += purple;
 			Waiter.FLAG_REFRESH_PLAYER = true;
 			Waiter.FLAG_REFRESH_SHOP = true;
 		}
 		catch
 		{
 		}
-		DBManager.Get().GetDB(Consts.DB_ORIGIN_NAME).ExecuteUpdate(SqliteCmd.SQL_UPDATE_PLAYER_INFO(string.Concat(new object[]
-		{
-			"coins=",
-			BeanPlayer.Coins,
-			",sds_purple=",
-			BeanPlayer.SdsPurple
-		}), BeanPlayer.Name));
-		DBManager.Get().GetDB(BeanPlayer.Name + ".db").ExecuteDelete(SqliteCmd.SQL_DELETE_ROLE(this.tempRole.Guid));
+		DBManager.Get().GetDB(Consts.DB_ORIGIN_NAME).ExecuteUpdate(SqliteCmd.SQL_UPDATE_PLAYER_INFO("coins=" + BeanPlayer.Coins + ",sds_purple=" + BeanPlayer.SdsPurple, BeanPlayer.Name));
+		DBManager.Get().GetDB(BeanPlayer.NameDB).ExecuteDelete(SqliteCmd.SQL_DELETE_ROLE(this.tempRole.Guid));
 		DBManager.Get().Disconnect(false);
 		RoleManager.ArrayFree.Remove(this.tempRole);
 		Waiter.FLAG_REFRESH_CARD_SDS = true;
 		Waiter.FLAG_REFRESH_ON_SDS = true;
 		Waiter.FLAG_REFRESH_UPDATE_SDS = true;
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 		MaskController.Get().Menu3 = false;
 		Tip.Get().Close();
 	}
@@ -374,15 +368,13 @@ public class SDSDetailController : MonoBehaviour
 	private IEnumerator RefreshView(BeanRole role)
 	{
 		Loading.Get().Show();
-		yield return base.StartCoroutine(this.AsyncThread(role));
+		yield return StartCoroutine(this.AsyncThread(role));
 		Loading.Get().Hide();
-		yield break;
 	}
 
 	private IEnumerator AsyncThread(BeanRole role)
 	{
 		yield return null;
 		this.ShowCardDetail(role);
-		yield break;
 	}
 }
