@@ -104,9 +104,9 @@ public class CardQHSController : MonoBehaviour
     {
         QhsManager.QhsAll[id].Free--;
         BeanPlayer.Coins += Data.CoinsQhs(id);
-        if (BeanPlayer.Coins > 999999999L)
+        if (BeanPlayer.Coins > Consts.COUNT_COIN_MAX)
         {
-            BeanPlayer.Coins = 999999999L;
+            BeanPlayer.Coins = Consts.COUNT_COIN_MAX;
         }
         DBManager.Get().GetDB(Consts.DB_ORIGIN_NAME).ExecuteUpdate(SqliteCmd.SQL_UPDATE_PLAYER_INFO("coins=" + BeanPlayer.Coins, BeanPlayer.Name));
 

@@ -7,10 +7,6 @@ public class FightFinish : MonoBehaviour
 
 	public Canvas fight;
 
-	public FightFinish()
-	{
-	}
-
 	private void Start()
 	{
 	}

@@ -290,9 +290,9 @@ public class SYDetailController : MonoBehaviour
     void Sale()
     {
         BeanPlayer.Coins += tempSy.Coin_now;
-        if (BeanPlayer.Coins > 999999999L)
+        if (BeanPlayer.Coins > Consts.COUNT_COIN_MAX)
         {
-            BeanPlayer.Coins = 999999999L;
+            BeanPlayer.Coins = Consts.COUNT_COIN_MAX;
         }
         //计算紫晶石，召唤师卡和装备有紫晶石，城墙砖头没有
         try

@@ -61,15 +61,11 @@ public class DBManager
 	{
 		if (real)
 		{
-			using (Dictionary<string, DbAccess>.ValueCollection.Enumerator enumerator = this.databases.Values.GetEnumerator())
+			foreach (DbAccess current in this.databases.Values)
 			{
-				while (enumerator.MoveNext())
+				if (current != null)
 				{
-					DbAccess current = enumerator.Current;
-					if (current != null)
-					{
-						current.CloseSqlConnection();
-					}
+					current.CloseSqlConnection();
 				}
 			}
 		}
@@ -77,15 +73,11 @@ public class DBManager
 
 	public void Release()
 	{
-		using (Dictionary<string, DbAccess>.ValueCollection.Enumerator enumerator = this.databases.Values.GetEnumerator())
+		foreach (DbAccess current in this.databases.Values)
 		{
-			while (enumerator.MoveNext())
+			if (current != null)
 			{
-				DbAccess current = enumerator.Current;
-				if (current != null)
-				{
-					current.Release();
-				}
+				current.Release();
 			}
 		}
 	}

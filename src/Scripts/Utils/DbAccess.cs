@@ -171,15 +171,7 @@ public class DbAccess
 
 	public SqliteDataReader UpdateInto(string tableName, string[] cols, string[] colsvalues, string selectkey, string selectvalue)
 	{
-		string text = string.Concat(new string[]
-		{
-			"UPDATE ",
-			tableName,
-			" SET ",
-			cols[0],
-			" = ",
-			colsvalues[0]
-		});
+		string text = "UPDATE " + tableName + " SET " + cols[0] + " = " + colsvalues[0];
 		for (int i = 1; i < colsvalues.Length; i++)
 		{
 			text = text + ", " + cols[i] + " =" + colsvalues[i];
@@ -196,15 +188,7 @@ public class DbAccess
 		}
 		string sqlQuery = "DROP TABLE IF EXISTS " + name + ";";
 		this.ExecuteQuery(sqlQuery);
-		string text = string.Concat(new string[]
-		{
-			"CREATE TABLE IF NOT EXISTS ",
-			name,
-			" (",
-			col[0],
-			" ",
-			colType[0]
-		});
+		string text = "CREATE TABLE IF NOT EXISTS " + name + " (" + col[0] + " " + colType[0];
 		for (int i = 1; i < col.Length; i++)
 		{
 			text = text + ", " + col[i] + " " + colType[i];

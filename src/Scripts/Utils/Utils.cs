@@ -742,7 +742,7 @@ public class Utils
         role.Guid = DBManager.Get().GetDB(BeanPlayer.NameDB).ExecuteInsert(SqliteCmd.SQL_INSERT("origin_sds", role.ToString()));
         Debug.Log("sds guid = "+role.Guid);
         RoleManager.ArrayFree.Add(role);
-        RoleManager.ArrayFree.Sort((BeanRole left, BeanRole right) => SdsComparer.sortSds(left, right));
+        RoleManager.ArrayFree.Sort(SdsComparer.sortSds);
 
         DBManager.Get().GetDB(Consts.DB_ORIGIN_NAME).ExecuteUpdate(SqliteCmd.SQL_UPDATE_SDS_ORIGIN("get='1'", id + string.Empty));
         DBManager.Get().Disconnect(false);
@@ -752,17 +752,17 @@ public class Utils
 
     public static void GetOneSy(int id, int quality = 0)
     {
-        BeanSy role = (BeanSy)Tools.CloneObject(SyManager.OriginSy[id]);
-        role.Quality_curr = quality;
+        BeanSy sy = (BeanSy)Tools.CloneObject(SyManager.OriginSy[id]);
+        sy.Quality_curr = quality;
         if (quality <= 0)
         {
-            role.Quality_curr = Random.Range(role.Quality_min, role.Quality_max + 1);
+            sy.Quality_curr = Random.Range(sy.Quality_min, sy.Quality_max + 1);
         }
 
-        role.Guid = DBManager.Get().GetDB(BeanPlayer.NameDB).ExecuteInsert(SqliteCmd.SQL_INSERT("origin_sy", role.ToString()));
-        Debug.Log("sy guid = " + role.Guid);
-        SyManager.ArrayFree.Add(role);
-        SyManager.ArrayFree.Sort((BeanSy left, BeanSy right) => SdsComparer.sortSy(left, right));
+        sy.Guid = DBManager.Get().GetDB(BeanPlayer.NameDB).ExecuteInsert(SqliteCmd.SQL_INSERT("origin_sy", sy.ToString()));
+        Debug.Log("sy guid = " + sy.Guid);
+        SyManager.ArrayFree.Add(sy);
+        SyManager.ArrayFree.Sort(SdsComparer.sortSy);
 
         DBManager.Get().GetDB(Consts.DB_ORIGIN_NAME).ExecuteUpdate(SqliteCmd.SQL_UPDATE_SY_ORIGIN("get='1'", id));
         DBManager.Get().Disconnect(false);

@@ -300,7 +300,7 @@ public class SyUpdateController : MonoBehaviour
         sy.Lv = tempLv;
         sy.Exp = expSum;
         selectedSy.Clear();
-        guids = guids.TrimEnd(new char[] { ',' });
+        guids = guids.TrimEnd(',');
 		DBManager.Get().GetDB(BeanPlayer.NameDB).ExecuteDelete (SqliteCmd.SQL_DELETE_SY (guids));
 		DBManager.Get().GetDB(BeanPlayer.NameDB).ExecuteUpdate (SqliteCmd.SQL_UPDATE_SY_INFO ("lv=" + tempLv + ",exp="+expSum, sy.Guid));
 		DBManager.Get().GetDB(Consts.DB_ORIGIN_NAME).ExecuteUpdate (SqliteCmd.SQL_UPDATE_PLAYER_INFO ("coins=" + (BeanPlayer.Coins -= costCoinTemp), BeanPlayer.Name));

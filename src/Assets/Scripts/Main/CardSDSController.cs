@@ -172,7 +172,7 @@ public class CardSDSController : MonoBehaviour
     private void DoSale(BeanRole role)
     {
         BeanPlayer.Coins += role.Coin_now;
-        if (BeanPlayer.Coins > 999999999) BeanPlayer.Coins = 999999999;
+        if (BeanPlayer.Coins > Consts.COUNT_COIN_MAX) BeanPlayer.Coins = Consts.COUNT_COIN_MAX;
 
         int temp = 0;
         if (role.Type == 3 && role.Role_base == 1)
