@@ -179,7 +179,7 @@ public class BeanCardTeamItem : MonoBehaviour
 
                     btn_sy.onClick.AddListener(() =>
                     {
-                        this.OnClick(CLICK_TYPE_SY, CLICK_TYPE_SY);
+                        this.OnClick(TEAM_ON_CAN, CLICK_TYPE_SY);
                     });
 
                 }
@@ -197,7 +197,7 @@ public class BeanCardTeamItem : MonoBehaviour
                     //圣遗物点击重置
                     btn_sy.onClick.AddListener(() =>
                     {
-                        this.OnClick(CLICK_TYPE_ROLE, CLICK_TYPE_SY);
+                        this.OnClick(TEAM_ON, CLICK_TYPE_SY);
                     });
 
                 }
@@ -211,7 +211,7 @@ public class BeanCardTeamItem : MonoBehaviour
 
                     btn_qhs.onClick.AddListener(() =>
                     {
-                        this.OnClick(CLICK_TYPE_SY, CLICK_TYPE_QHS);
+                        this.OnClick(TEAM_ON_CAN, CLICK_TYPE_QHS);
                     });
                 }
                 else
@@ -224,14 +224,14 @@ public class BeanCardTeamItem : MonoBehaviour
 
                     btn_qhs.onClick.AddListener(() =>
                     {
-                        this.OnClick(CLICK_TYPE_ROLE, CLICK_TYPE_QHS);
+                        this.OnClick(TEAM_ON, CLICK_TYPE_QHS);
                     });
                 }
 
                 //角色部分的点击监听最后重置
                 btn_role.onClick.AddListener(() =>
                 {
-                    this.OnClick(CLICK_TYPE_ROLE, CLICK_TYPE_ROLE);
+                    this.OnClick(TEAM_ON, CLICK_TYPE_ROLE);
                 });
 
                 break;

@@ -62,37 +62,37 @@ public class CardSDSController : MonoBehaviour
         mPageIndex = mPageIndex < 0 ? 0 : mPageIndex;
         mCurrPage.text = string.Format("{0}/{1} ({2})", mPageIndex + 1, (cardList.Count - 1) / Consts.COUNT_ITEM_PAGE_PER + 1, cardList.Count);
 
-        int count_A = cardList.Count - mPageIndex * Consts.COUNT_ITEM_PAGE_PER > Consts.COUNT_ITEM_PAGE_PER ? Consts.COUNT_ITEM_PAGE_PER : cardList.Count - mPageIndex * Consts.COUNT_ITEM_PAGE_PER;
+        int count = cardList.Count - mPageIndex * Consts.COUNT_ITEM_PAGE_PER > Consts.COUNT_ITEM_PAGE_PER ? Consts.COUNT_ITEM_PAGE_PER : cardList.Count - mPageIndex * Consts.COUNT_ITEM_PAGE_PER;
 
-        parent.GetComponent<ScrollRectHeightController>().SetHeight(count_A);
+        parent.GetComponent<ScrollRectHeightController>().SetHeight(count);
         int index = 0;
-        for (int i = 0; i < count_A; i++)
+        for (int i = 0; i < count; i++)
         {
             CardSDSItem mCardSDSItem = null;
-            GameObject tempB = null;
+            GameObject instance = null;
             if (parent.childCount <= index)
             {
-                tempB = Instantiate(_prefab, parent);
+                instance = Instantiate(_prefab, parent);
             }
             else
             {
-                tempB = parent.GetChild(index).gameObject;
+                instance = parent.GetChild(index).gameObject;
             }
 
-            int tempInt = Consts.COUNT_ITEM_PAGE_PER * mPageIndex + i;
-            mCardSDSItem = tempB.GetComponent<CardSDSItem>();
-            mCardSDSItem.SetData(1, cardList[tempInt], tempInt);
-            tempB.name = i + string.Empty;
+            int position = Consts.COUNT_ITEM_PAGE_PER * mPageIndex + i;
+            mCardSDSItem = instance.GetComponent<CardSDSItem>();
+            mCardSDSItem.SetData(CardSDSItem.ITEM_TYPE_LIST, cardList[position], position);
+            instance.name = i + string.Empty;
             if (mCardSDSItem.isEventEmpty())
             {
                 mCardSDSItem.onItemClick += OnItemClick;
             }
             index++;
         }
-        int a = parent.childCount;
-        while (a > index)
+        int childCount = parent.childCount;
+        while (childCount > index)
         {
-            Destroy(parent.GetChild(--a).gameObject);
+            Destroy(parent.GetChild(--childCount).gameObject);
         }
 
 
@@ -101,7 +101,7 @@ public class CardSDSController : MonoBehaviour
     {
         switch (args.arg2)
         {
-            case 1:
+            case CardSDSItem.ITEM_ROLE:
                 {
                     Debug.Log("cardSds show detail of + " + args.arg1);
 
@@ -109,11 +109,11 @@ public class CardSDSController : MonoBehaviour
                     {
                         MaskController.Get().Menu3 = true;
                         sdsDetail.SetActive(true);
-                        SDSDetailController.GetInstance().SetData(4, cardList[args.arg1]);
+                        SDSDetailController.GetInstance().SetData(SDSDetailController.ROUTE_CARD_SDS, cardList[args.arg1]);
                     }
                     break;
                 }
-            case 2:
+            case CardSDSItem.ITEM_SALE:
                 {
                     Debug.Log("cardSds sale + " + args.arg1);
                     if (RoleManager.ArrayFree.Count <= 1 && RoleManager.ArrayOn.Count == 0)
@@ -123,7 +123,7 @@ public class CardSDSController : MonoBehaviour
                     }
                     switch (args.arg3)
                     {
-                        case 1:
+                        case CardSDSItem.ITEM_TYPE_LIST:
                             {
                                 if (cardList[args.arg1].Type > 3 && cardList[args.arg1].Role_base == 1)
                                 {
@@ -154,7 +154,7 @@ public class CardSDSController : MonoBehaviour
                     }
                     break;
                 }
-            case 3:
+            case CardSDSItem.ITEM_UPDATE:
                 {
                     Debug.Log("cardSds update + " + args.arg1);
                     MaskController.Get().Menu4 = true;

@@ -64,51 +64,51 @@ public class CardSYController : MonoBehaviour
         }
         mPageIndex = mPageIndex < 0 ? 0 : mPageIndex;
         mCurrPage.text = string.Format("{0}/{1} ({2})", mPageIndex + 1, (cardList.Count - 1) / Consts.COUNT_ITEM_PAGE_PER + 1, cardList.Count);
-        int count_A = cardList.Count - mPageIndex * Consts.COUNT_ITEM_PAGE_PER > Consts.COUNT_ITEM_PAGE_PER ? Consts.COUNT_ITEM_PAGE_PER : cardList.Count - mPageIndex * Consts.COUNT_ITEM_PAGE_PER;
+        int count = cardList.Count - mPageIndex * Consts.COUNT_ITEM_PAGE_PER > Consts.COUNT_ITEM_PAGE_PER ? Consts.COUNT_ITEM_PAGE_PER : cardList.Count - mPageIndex * Consts.COUNT_ITEM_PAGE_PER;
         int index = 0;
-        for (int i = 0; i < count_A; i++)
+        for (int i = 0; i < count; i++)
         {
-            GameObject tempB = null;
+            GameObject instance = null;
             CardSYItem mCardSYItem = null;
             if (parent.childCount <= index)
             {
-                tempB = Instantiate(_prefab, parent);
+                instance = Instantiate(_prefab, parent);
             }
             else
             {
-                tempB = parent.GetChild(index).gameObject;
+                instance = parent.GetChild(index).gameObject;
             }
 
-            int tempInt = Consts.COUNT_ITEM_PAGE_PER * mPageIndex + i;
-            mCardSYItem = tempB.GetComponent<CardSYItem>();
-            mCardSYItem.SetData(1, cardList[tempInt], tempInt);
-            tempB.name = i + string.Empty;
+            int position = Consts.COUNT_ITEM_PAGE_PER * mPageIndex + i;
+            mCardSYItem = instance.GetComponent<CardSYItem>();
+            mCardSYItem.SetData(CardSYItem.ITEM_TYPE_LIST, cardList[position], position);
+            instance.name = i + string.Empty;
             if (mCardSYItem.isEventEmpty())
             {
                 mCardSYItem.onItemClick += OnItemClick;
             }
             index++;
         }
-        int a = parent.childCount;
-        while (a > index)
+        int childCount = parent.childCount;
+        while (childCount > index)
         {
-            Destroy(parent.GetChild(--a).gameObject);
+            Destroy(parent.GetChild(--childCount).gameObject);
         }
-        parent.GetComponent<ScrollRectHeightController>().SetHeight(count_A);
+        parent.GetComponent<ScrollRectHeightController>().SetHeight(count);
     }
     void OnItemClick(object sender, MyArgs args)
     {
         switch (args.arg2)
         {
-            case 1:
+            case CardSYItem.ITEM_ROLE:
                 {
                     Debug.Log("cardSy show detail of + " + args.arg1);
                     MaskController.Get().Menu3 = true;
                     syDetail.gameObject.SetActive(true);
-                    SYDetailController.GetInstance().SetData(4, cardList[args.arg1]);
+                    SYDetailController.GetInstance().SetData(SYDetailController.ROUTE_CARD_SY, cardList[args.arg1]);
                     break;
                 }
-            case 2:
+            case CardSYItem.ITEM_SALE:
                 {
                     Debug.Log("cardSy sale + " + args.arg1);
                     if (cardList[args.arg1].Type > 3 && cardList[args.arg1].Sy_base == 1)
@@ -125,7 +125,7 @@ public class CardSYController : MonoBehaviour
                     }
                     break;
                 }
-            case 3:
+            case CardSYItem.ITEM_UPDATE:
                 {
                     Debug.Log("cardSy update + " + args.arg1);
                     MaskController.Get().Menu4 = true;

@@ -41,45 +41,44 @@ public class CardTeamController : MonoBehaviour
     {
         roleOn = RoleManager.ArrayOn;
         syOn = SyManager.ArrayTeam;
-        int count_A = BeanPlayer.Lv / 5 + 1;
-        count_A = count_A > 10 ? 10 : count_A;
+        int count = BeanPlayer.Lv / 5 + 1;
+        count = count > 10 ? 10 : count;
         int index = 0;
-        for (int i = 0; i < count_A; i++)
+        for (int i = 0; i < count; i++)
         {
-            GameObject ti = null;
+            GameObject instance = null;
             if (parent.childCount <= index)
             {
-                ti = Instantiate(_prefab, parent);
-                string tempName = string.Empty + i;
-                ti.name = tempName;
+                instance = Instantiate(_prefab, parent);
+                instance.name = string.Empty + i;
             }
             else
             {
-                ti = parent.GetChild(index).gameObject;
+                instance = parent.GetChild(index).gameObject;
             }
-            BeanCardTeamItem mCardTeamItem = ti.GetComponent<BeanCardTeamItem>();
+            BeanCardTeamItem mCardTeamItem = instance.GetComponent<BeanCardTeamItem>();
             if (mCardTeamItem.isEventEmpty())
             {
                 mCardTeamItem.OnItemClick += OnItemClick;
             }
             bool isExist = false;
-            int index_A = 0;
+            int roleIndex = 0;
             for (int j = 0; j < roleOn.Count; j++)
             {
                 if (roleOn[j].Equipe == i + 1)
                 {
                     isExist = true;
-                    index_A = j;
+                    roleIndex = j;
                     break;
                 }
             }
             if (isExist)
             {
-                mCardTeamItem.SetRole(roleOn[index_A], i, 1);
+                mCardTeamItem.SetRole(roleOn[roleIndex], i, BeanCardTeamItem.TEAM_ON);
             }
             else
             {
-                mCardTeamItem.SetRole(null, i, 2);
+                mCardTeamItem.SetRole(null, i, BeanCardTeamItem.TEAM_ON_CAN);
             }
             mCardTeamItem.SetSY(null);
             for (int k = 0; k < syOn.Count; k++)
@@ -93,13 +92,13 @@ public class CardTeamController : MonoBehaviour
             mCardTeamItem.SetData();
             index++;
         }
-        parent.GetComponent<ScrollRectHeightController>().SetHeight(count_A);
+        parent.GetComponent<ScrollRectHeightController>().SetHeight(count);
     }
     void OnItemClick(object sender, MyArgs args)
     {
         switch (args.arg2)
         {
-            case 1:
+            case BeanCardTeamItem.TEAM_ON:
                 {
                     int index = -1;
                     for (int i = 0; i < roleOn.Count; i++)
@@ -117,7 +116,7 @@ public class CardTeamController : MonoBehaviour
 
                     switch (args.arg3)
                     {
-                        case 1:
+                        case BeanCardTeamItem.CLICK_TYPE_ROLE:
                             {
                                 Debug.Log("this item has a role, name is : " + roleOn[index].Name);
 
@@ -126,52 +125,52 @@ public class CardTeamController : MonoBehaviour
                                     MaskController.Get().Menu3 = true;
                                     sdsDetail.SetActive(true);
                                     ValueTemp.Position = args.arg1;
-                                    SDSDetailController.GetInstance().SetData(3, roleOn[index]);
+                                    SDSDetailController.GetInstance().SetData(SDSDetailController.ROUTE_CARD_ZR, roleOn[index]);
                                 }
                                 break;
                             }
-                        case 2:
+                        case BeanCardTeamItem.CLICK_TYPE_SY:
                             {
-                                int indexD = -1;
+                                int syIndex = -1;
                                 for (int i = 0; i < syOn.Count; i++)
                                 {
                                     if (syOn[i].Equipe == args.arg1 + 1)
                                     {
-                                        indexD = i;
+                                        syIndex = i;
                                         break;
                                     }
                                 }
-                                if (indexD < 0)
+                                if (syIndex < 0)
                                 {
                                     return;
                                 }
-                                Debug.Log("this item has a sy, name is : " + syOn[indexD].Name);
+                                Debug.Log("this item has a sy, name is : " + syOn[syIndex].Name);
                                 if (syDetail != null)
                                 {
                                     MaskController.Get().Menu3 = true;
                                     syDetail.SetActive(true);
                                     ValueTemp.Position = args.arg1;
-                                    SYDetailController.GetInstance().SetData(3, syOn[indexD]);
+                                    SYDetailController.GetInstance().SetData(SYDetailController.ROUTE_CARD_ZR, syOn[syIndex]);
                                 }
                                 break;
                             }
-                        case 3:
+                        case BeanCardTeamItem.CLICK_TYPE_QHS:
                             {
                                 Debug.Log("this item has a qhs, name is : " + roleOn[index].Name);
                                 qhsDetail.SetActive(true);
                                 ValueTemp.Position = args.arg1;
-                                QhsDetailController.GetInstance().SetData(3, QhsManager.QhsAll[roleOn[index].Equipe_qhs]);
+                                QhsDetailController.GetInstance().SetData(QhsDetailController.ROUTE_CARD_ZR, QhsManager.QhsAll[roleOn[index].Equipe_qhs]);
                                 break;
                             }
                     }
 
                     break;
                 }
-            case 2:
+            case BeanCardTeamItem.TEAM_ON_CAN:
                 {
                     switch (args.arg3)
                     {
-                        case 1:
+                        case BeanCardTeamItem.CLICK_TYPE_ROLE:
                             {
                                 Debug.Log("this place is empty, can put a role card here");
                                 ValueTemp.Position = args.arg1;
@@ -180,7 +179,7 @@ public class CardTeamController : MonoBehaviour
                                 Waiter.FLAG_REFRESH_ON_SDS = true;
                                 break;
                             }
-                        case 2:
+                        case BeanCardTeamItem.CLICK_TYPE_SY:
                             {
                                 Debug.Log("this place is empty, can put a sy card here");
                                 ValueTemp.Position = args.arg1;
@@ -189,7 +188,7 @@ public class CardTeamController : MonoBehaviour
                                 Waiter.FLAG_REFRESH_ON_SY = true;
                                 break;
                             }
-                        case 3:
+                        case BeanCardTeamItem.CLICK_TYPE_QHS:
                             {
                                 Debug.Log("this place is empty, can put a qhs card here");
                                 ValueTemp.Position = args.arg1;
@@ -203,7 +202,7 @@ public class CardTeamController : MonoBehaviour
                     break;
 
                 }
-            case 3:
+            case BeanCardTeamItem.TEAM_LOCK:
 
                 {
                     break;
