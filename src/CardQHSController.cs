@@ -58,7 +58,7 @@ public class CardQHSController : MonoBehaviour
             {
                 cqi.onItemClick += OnItemClick;
             }
-            cqi.SetData(1, cardList[q], cardList[q].Id);
+            cqi.SetData(CardQhsItem.ITEM_TYPE_LIST, cardList[q], cardList[q].Id);
             i++;
         }
 
@@ -74,8 +74,8 @@ public class CardQHSController : MonoBehaviour
     {
         switch (args.arg2)
         {
-            case 2:
-                if (args.arg3 == 1)
+            case CardQhsItem.ITEM_SALE:
+                if (args.arg3 == CardQhsItem.ITEM_TYPE_LIST)
                 {
                     Debug.Log("sale this card for a good price， it's id = " + args.arg1);
                     //强化石id
@@ -92,7 +92,7 @@ public class CardQHSController : MonoBehaviour
                     }
                 }
                 break;
-            case 3:
+            case CardQhsItem.ITEM_UPDATE:
                 combine.SetActive(true);
                 break;
             default:

@@ -210,9 +210,9 @@ public class SdsUpdateController : MonoBehaviour
         }
         mPageIndex = mPageIndex < 0 ? 0 : mPageIndex;
         mCurrPage.text = string.Format("{0}/{1} ({2})", mPageIndex + 1, (cardList.Count - 1) / (Consts.COUNT_ITEM_PAGE_PER * 2) + 1, cardList.Count);
-        int childCount = cardList.Count - mPageIndex * Consts.COUNT_ITEM_PAGE_PER * 2 > Consts.COUNT_ITEM_PAGE_PER * 2 ? Consts.COUNT_ITEM_PAGE_PER * 2 : cardList.Count - mPageIndex * Consts.COUNT_ITEM_PAGE_PER * 2;
+        int show = cardList.Count - mPageIndex * Consts.COUNT_ITEM_PAGE_PER * 2 > Consts.COUNT_ITEM_PAGE_PER * 2 ? Consts.COUNT_ITEM_PAGE_PER * 2 : cardList.Count - mPageIndex * Consts.COUNT_ITEM_PAGE_PER * 2;
         int i = 0;
-        for (int j = 0; j < childCount; j++)
+        for (int j = 0; j < show; j++)
         {
             GameObject go;
             if (parent.childCount <= i)
@@ -231,12 +231,12 @@ public class SdsUpdateController : MonoBehaviour
                 item.onItemClick += OnItemClick;
             i++;
         }
-        for (int j = parent.childCount; j > childCount; )
+        for (int j = parent.childCount; j > show; )
         {
             Destroy(parent.GetChild(--j).gameObject);
         }
-        empty.gameObject.SetActive(childCount == 0);
-        parent.GetComponent<ScrollRectHeightController>().SetHeight(childCount);
+        empty.gameObject.SetActive(show == 0);
+        parent.GetComponent<ScrollRectHeightController>().SetHeight(show);
     }
 
     private void OnSwitchClick()

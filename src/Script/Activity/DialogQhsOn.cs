@@ -45,7 +45,7 @@ public class DialogQhsOn : MonoBehaviour
                 continue;
             }
             if (parent.childCount <= count) {
-                instance = (GameObject)Instantiate (_prefab, parent);
+                instance = Instantiate (_prefab, parent);
             } else {
                 instance = parent.GetChild (count).gameObject;
             }
@@ -53,7 +53,7 @@ public class DialogQhsOn : MonoBehaviour
             if (item.isEventEmpty ()) {
                 item.onItemClick += OnItemClick;
             }
-            item.SetData (2, cardList [i], cardList [i].Id);
+            item.SetData (CardQhsItem.ITEM_TYPE_ON, cardList [i], cardList [i].Id);
             count++;
         }
         for (int i = parent.childCount; i > count; ) {
@@ -72,30 +72,30 @@ public class DialogQhsOn : MonoBehaviour
                 }
             case CardQhsItem.ITEM_SALE: {
                     int path = args.arg3;
-                    if(path != 2) { break; }
+                    if(path != CardQhsItem.ITEM_TYPE_ON) { break; }
                     Debug.Log("put this card on");
-                    int temp = -1;
+                    int index = -1;
                     for (int i = 0; i < RoleManager.ArrayOn.Count; i++) {
                         if(RoleManager.ArrayOn[i].Equipe==(ValueTemp.Position+1)) {
-                            temp = i;
+                            index = i;
                             break;
                         }
                     }
-                    if(temp < 0) { 
+                    if(index < 0) { 
                         return; 
                     }
                     if(QhsManager.QhsAll[args.arg1].Free <= 0) { 
                         return; 
                     }
-                    if(RoleManager.ArrayOn[temp].Equipe_qhs!=0) { 
-                        QhsManager.QhsAll[RoleManager.ArrayOn[temp].Equipe_qhs].Free++;
-                        QhsManager.QhsAll[RoleManager.ArrayOn[temp].Equipe_qhs].Equipe--;
+                    if(RoleManager.ArrayOn[index].Equipe_qhs!=0) { 
+                        QhsManager.QhsAll[RoleManager.ArrayOn[index].Equipe_qhs].Free++;
+                        QhsManager.QhsAll[RoleManager.ArrayOn[index].Equipe_qhs].Equipe--;
                     }
-                    RoleManager.ArrayOn[temp].Equipe_qhs = args.arg1;
+                    RoleManager.ArrayOn[index].Equipe_qhs = args.arg1;
                     QhsManager.QhsAll[args.arg1].Equipe++;
                     QhsManager.QhsAll[args.arg1].Free--;
 
-                    DBManager.Get().GetDB(BeanPlayer.NameDB).ExecuteUpdate(SqliteCmd.SQL_UPDATE_SDS_INFO("equipe_qhs=" + args.arg1, RoleManager.ArrayOn[temp].Guid));
+                    DBManager.Get().GetDB(BeanPlayer.NameDB).ExecuteUpdate(SqliteCmd.SQL_UPDATE_SDS_INFO("equipe_qhs=" + args.arg1, RoleManager.ArrayOn[index].Guid));
                     DBManager.Get().Disconnect();
 
                     Waiter.FLAG_REFRESH_CARD_ZR = true;

@@ -63,21 +63,21 @@ public class DialogSdsOn : MonoBehaviour
         mCurrPage.text = string.Format("{0}/{1} ({2})", mPageIndex + 1, (cardList.Count - 1) / Consts.COUNT_ITEM_PAGE_PER + 1, cardList.Count);
         int count = cardList.Count - mPageIndex * Consts.COUNT_ITEM_PAGE_PER > Consts.COUNT_ITEM_PAGE_PER ? Consts.COUNT_ITEM_PAGE_PER : cardList.Count - mPageIndex * Consts.COUNT_ITEM_PAGE_PER;
         GameObject instance = null;
-        int v_false_count = 0;
+        int childIndex = 0;
         for (int i = 0; i < count; i++) {
-            if (parent.childCount <= v_false_count) {
-                instance = (GameObject)Instantiate (_prefab, parent);
+            if (parent.childCount <= childIndex) {
+                instance = Instantiate (_prefab, parent);
             } else {
-                instance = parent.GetChild (v_false_count).gameObject;
+                instance = parent.GetChild (childIndex).gameObject;
             }
             int index = Consts.COUNT_ITEM_PAGE_PER * mPageIndex + i;
             var item = instance.GetComponent<CardSDSItem> ();
-            item.SetData (2, cardList [index], index);
+            item.SetData (CardSDSItem.ITEM_TYPE_ON, cardList [index], index);
             item.name = i + string.Empty;
             if (item.isEventEmpty ()) {
                 item.onItemClick += OnItemClick;
             }
-            v_false_count++;
+            childIndex++;
         }
         // delete
         for (int i = parent.childCount; i > count; ) {
@@ -97,14 +97,14 @@ public class DialogSdsOn : MonoBehaviour
                     if (sdsDetail != null) { 
                         MaskController.Get ().Menu2 = true;
                         sdsDetail.SetActive (true); 
-                        SDSDetailController.GetInstance ().SetData (2, cardList [args.arg1]); 
+                        SDSDetailController.GetInstance ().SetData (SDSDetailController.ROUTE_CARD_ON, cardList [args.arg1]); 
                     }
                     break;
                 }
             case CardSDSItem.ITEM_SALE:
                 {
                     int path = args.arg3;
-                    if (path != 2) {
+                    if (path != CardSDSItem.ITEM_TYPE_ON) {
                         break;
                     }
                     BeanRole selected = cardList [args.arg1];
@@ -121,17 +121,17 @@ public class DialogSdsOn : MonoBehaviour
 
                     selected.Equipe = index;
 
-                    int i1 = -1;
+                    int onIndex = -1;
                     for (int i = 0; i < RoleManager.ArrayOn.Count; i++) {
                         if (RoleManager.ArrayOn [i].Equipe == index) {
-                            i1 = i;
+                            onIndex = i;
                         }
                     }
-                    if (i1 >= 0) {
-                        BeanRole new_0 = RoleManager.ArrayOn[i1];
-                        if(new_0.Equipe_qhs != 0) {
-                            selected.Equipe_qhs = new_0.Equipe_qhs;
-                            new_0.Equipe_qhs = 0;
+                    if (onIndex >= 0) {
+                        BeanRole replaced = RoleManager.ArrayOn[onIndex];
+                        if(replaced.Equipe_qhs != 0) {
+                            selected.Equipe_qhs = replaced.Equipe_qhs;
+                            replaced.Equipe_qhs = 0;
                             Waiter.FLAG_REFRESH_CARD_QHS = true;
                             Waiter.FLAG_REFRESH_ON_QHS = true;
                             Waiter.FLAG_REFRESH_MAIN_COMBINE = true;
@@ -139,11 +139,11 @@ public class DialogSdsOn : MonoBehaviour
                             DBManager.Get().GetDB(BeanPlayer.NameDB).ExecuteUpdate(SqliteCmd.SQL_UPDATE_SDS_INFO("equipe_qhs=" + selected.Equipe_qhs, selected.Guid));
 
                         }
-                        DBManager.Get().GetDB(BeanPlayer.NameDB).ExecuteUpdate(SqliteCmd.SQL_UPDATE_SDS_INFO("equipe=0,equipe_qhs=0", new_0.Guid));
+                        DBManager.Get().GetDB(BeanPlayer.NameDB).ExecuteUpdate(SqliteCmd.SQL_UPDATE_SDS_INFO("equipe=0,equipe_qhs=0", replaced.Guid));
 
-                        new_0.Equipe = 0;
-                        RoleManager.ArrayOn.Remove(new_0);
-                        RoleManager.ArrayFree.Add(new_0);
+                        replaced.Equipe = 0;
+                        RoleManager.ArrayOn.Remove(replaced);
+                        RoleManager.ArrayFree.Add(replaced);
                     }
                     RoleManager.ArrayOn.Add (selected);
                     RoleManager.ArrayFree.Sort (SdsComparer.sortSds);

@@ -54,25 +54,25 @@ public class DialogSyOn : MonoBehaviour
         CardSYItem item = null;
         int count = syList.Count - mPageIndex * Consts.COUNT_ITEM_PAGE_PER > Consts.COUNT_ITEM_PAGE_PER ? Consts.COUNT_ITEM_PAGE_PER : syList.Count - mPageIndex * Consts.COUNT_ITEM_PAGE_PER;
         GameObject instance = null;
-        int v_false_count = 0;
+        int childIndex = 0;
         for (int i = 0; i < count; i++)
         {
-            if (parent.childCount <= v_false_count)
+            if (parent.childCount <= childIndex)
             {
-                instance = (GameObject)Instantiate (_prefab, parent);
+                instance = Instantiate (_prefab, parent);
             }
             else
             {
-                instance = parent.GetChild (v_false_count).gameObject;
+                instance = parent.GetChild (childIndex).gameObject;
             }
             int index = Consts.COUNT_ITEM_PAGE_PER * mPageIndex + i;
             item = instance.GetComponent<CardSYItem> ();
-            item.SetData(2, syList[index], index);
+            item.SetData(CardSYItem.ITEM_TYPE_ON, syList[index], index);
             item.name = i + string.Empty;
             if (item.isEventEmpty ()) {
                 item.onItemClick += OnItemClick;
             }
-            v_false_count++;
+            childIndex++;
         }
         // delete
         for (int i = parent.childCount; i > count; )
@@ -91,13 +91,13 @@ public class DialogSyOn : MonoBehaviour
             case CardSYItem.ITEM_ROLE:
                 {
                     Debug.Log ("cardSy show detail of + " + args.arg1);
-                    if (syDetail != null) { syDetail.SetActive (true); SYDetailController.GetInstance ().SetData(2, syList[args.arg1]); }
+                    if (syDetail != null) { syDetail.SetActive (true); SYDetailController.GetInstance ().SetData(SYDetailController.ROUTE_CARD_ON, syList[args.arg1]); }
                     break;
                 }
             case CardSYItem.ITEM_UPDATE:
                 {
                     int path = args.arg3;
-                    if (path != 2) {
+                    if (path != CardSYItem.ITEM_TYPE_ON) {
                         break;
                     }
                     BeanSy selected = SyManager.ArrayFree [args.arg1];
@@ -113,20 +113,20 @@ public class DialogSyOn : MonoBehaviour
                     SyManager.ArrayFree.RemoveAt (args.arg1);
                     selected.Equipe = index;
 
-                    int i1 = -1;
+                    int onIndex = -1;
                     for(int i=0; i<SyManager.ArrayTeam.Count; i++) {
                         if(SyManager.ArrayTeam[i].Equipe == index) {
-                            i1 = i;
+                            onIndex = i;
                         }
                     }
-                    if(i1 >= 0)
+                    if(onIndex >= 0)
                     {
-                        BeanSy new_0 = SyManager.ArrayTeam[i1];
-                        DBManager.Get().GetDB(BeanPlayer.NameDB).ExecuteUpdate(SqliteCmd.SQL_UPDATE_SY_INFO("equipe=0", new_0.Guid));
-                        SyManager.ArrayTeam.Remove(new_0);
+                        BeanSy replaced = SyManager.ArrayTeam[onIndex];
+                        DBManager.Get().GetDB(BeanPlayer.NameDB).ExecuteUpdate(SqliteCmd.SQL_UPDATE_SY_INFO("equipe=0", replaced.Guid));
+                        SyManager.ArrayTeam.Remove(replaced);
 
-                        new_0.Equipe = 0;
-                        SyManager.ArrayFree.Add(new_0);
+                        replaced.Equipe = 0;
+                        SyManager.ArrayFree.Add(replaced);
                     }
                     DBManager.Get().GetDB(BeanPlayer.NameDB).ExecuteUpdate(SqliteCmd.SQL_UPDATE_SY_INFO("equipe=" + index, selected.Guid));
                     DBManager.Get().Disconnect();

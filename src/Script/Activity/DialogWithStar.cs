@@ -68,7 +68,7 @@ public class DialogWithStar : MonoBehaviour
             }
             if (parent.childCount <= count)
             {
-                instance = (GameObject)Instantiate (_prefab, parent);
+                instance = Instantiate (_prefab, parent);
                 instance.name = string.Empty + i;
             }
             else
@@ -76,7 +76,7 @@ public class DialogWithStar : MonoBehaviour
                 instance = parent.GetChild (count).gameObject;
             }
             var item = instance.GetComponent<CardSDSItem> ();
-            item.SetData (3, one, i);
+            item.SetData (CardSDSItem.ITEM_TYPE_IMPROVE, one, i);
             if (item.isEventEmpty ()) {
                 item.onItemClick += OnItemClick;
             }

@@ -66,19 +66,19 @@ public class DialogWithStarSy : MonoBehaviour
             }
             if (cardList[i].Star != targetStar) continue;
 
-            GameObject prefab;
+            GameObject instance;
             if (parent.childCount <= index)
             {
-                prefab = Instantiate(_prefab, parent);
-                prefab.name = index + string.Empty;
+                instance = Instantiate(_prefab, parent);
+                instance.name = index + string.Empty;
             }
             else
             {
-                prefab = parent.GetChild(index).gameObject;
+                instance = parent.GetChild(index).gameObject;
             }
 
-            CardSYItem item = prefab.GetComponent<CardSYItem>();
-            item.SetData(4, cardList[i], i);
+            CardSYItem item = instance.GetComponent<CardSYItem>();
+            item.SetData(CardSYItem.ITEM_TYPE_IMPROVE, cardList[i], i);
 
             if (item.isEventEmpty())
             {
@@ -96,15 +96,13 @@ public class DialogWithStarSy : MonoBehaviour
 
         empty.SetActive(index == 0);
 
-        ScrollRectHeightController cont = parent.GetComponent<ScrollRectHeightController>();
-        cont.SetHeight(index);
+        parent.GetComponent<ScrollRectHeightController>().SetHeight(index);
     }
 
 
     private void OnItemClick(object sender, MyArgs args)
     {
-        int arg2 = args.arg2;
-        if (arg2 == 3)
+        if (args.arg2 == CardSYItem.ITEM_UPDATE)
         {
             Debug.Log("cardSy update + " + args.arg1);
             gameObject.SetActive(false);

@@ -70,7 +70,7 @@ public class TJSdsManager : MonoBehaviour {
         }
         MaskController.Get().Menu3 = true;
         tjSDS.gameObject.SetActive(true);
-        SDSDetailController.GetInstance().SetData(1, role);
+        SDSDetailController.GetInstance().SetData(SDSDetailController.ROUTE_DETAIL, role);
     }
 
     private IEnumerator RefreshView()

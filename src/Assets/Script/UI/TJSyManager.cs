@@ -67,7 +67,7 @@ public class TJSyManager : MonoBehaviour {
         }
         MaskController.Get().Menu3 = true;
         tjSY.gameObject.SetActive(true);
-        SYDetailController.GetInstance().SetData(1, sy);
+        SYDetailController.GetInstance().SetData(SYDetailController.ROUTE_DETAIL, sy);
     }
 
     private IEnumerator RefreshView()

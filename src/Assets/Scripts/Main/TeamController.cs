@@ -94,21 +94,21 @@ public class TeamController : MonoBehaviour
             }
             if (hasOnCard)
             {
-                button.SetRole(cardListOn[idx], 1);
+                button.SetRole(cardListOn[idx], BeanTeamItem.STATE_ON);
             }
             else
             {
                 if (i < count)
-                    button.SetRole(null, 2);
+                    button.SetRole(null, BeanTeamItem.STATE_CAN_ON);
                 else
-                    button.SetRole(null, 3);
+                    button.SetRole(null, BeanTeamItem.STATE_LOCK);
             }
         }
     }
 
     void OnItemClick(object sender, MyArgs args)
     {
-        if (args.arg2 == 1 || args.arg2 == 2)
+        if (args.arg2 == BeanTeamItem.STATE_ON || args.arg2 == BeanTeamItem.STATE_CAN_ON)
             togCard.isOn = true;
         else
             Debug.Log("this item is locked yet!!");

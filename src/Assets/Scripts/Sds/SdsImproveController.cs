@@ -231,7 +231,7 @@ public class SdsImproveController : MonoBehaviour {
     	MaskController.Get ().Menu5 = true;
     	improveList.SetActive (true);
     	
-    	DialogWithStar.getInstance().choose = 1;
+    	DialogWithStar.getInstance().choose = DialogWithStar.CHOOSE_IMPROVE;
     	DialogWithStar.getInstance().selfGuid = role.Guid;
     	DialogWithStar.getInstance().targetId = (role.Type == 4 && role.Star < 3) ? 0 : role.Id;
     	DialogWithStar.getInstance().targetStar = (role.Type == 4 && role.Star < 3) ? (role.Star + 1) : role.Star;
@@ -288,7 +288,7 @@ public class SdsImproveController : MonoBehaviour {
     	MaskController.Get ().Menu5 = true;
     	improveList.SetActive (true);
 
-    	DialogWithStar.getInstance().choose = 2;
+    	DialogWithStar.getInstance().choose = DialogWithStar.CHOOSE_SKILL;
     	DialogWithStar.getInstance().selfGuid = role.Guid;
     	DialogWithStar.getInstance().targetId = role.Type == 4 ? 0 : role.Id;
     	DialogWithStar.getInstance().targetStar = role.Type == 4 ? role.Skill_lv : (role.Skill_lv - 1);
