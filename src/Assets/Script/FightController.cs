@@ -618,7 +618,7 @@ public class FightController : MonoBehaviour {
                         delayLeft += 0.8f / speed;
                         var truck = Instantiate<Text>(feel1Truck, fightRole1.transform);
                         truck.transform.DOLocalMoveY(500, 0.8f / speed).SetEase(Ease.OutQuint).SetDelay(delayLeft).OnStart(() => {
-                            truckTextLeft = Consts.TEXT_RICH_COLOR(Utils.ShowFeel(0, playerRecord.Role), "#008B8B");
+                            truckTextLeft = Consts.TEXT_RICH_COLOR(Utils.ShowFeel(0, playerRecord.Role), Consts.COLOR_BRONZE);
                             truck.text = truckTextLeft;
 
                             destTextLeft += truckTextLeft;
@@ -631,7 +631,7 @@ public class FightController : MonoBehaviour {
                         delayLeft += 0.8f / speed;
                         var truck = Instantiate<Text>(feel1Truck, fightRole1.transform);
                         truck.transform.DOLocalMoveY(500, 0.8f / speed).SetEase(Ease.OutQuint).SetDelay(delayLeft).OnStart(() => {
-                            truckTextLeft = Consts.TEXT_RICH_COLOR(Utils.ShowFeel(1, playerRecord.Role), "#C0C0C0");
+                            truckTextLeft = Consts.TEXT_RICH_COLOR(Utils.ShowFeel(1, playerRecord.Role), Consts.COLOR_SILVER);
                             truck.text = truckTextLeft;
                             destTextLeft += (string.IsNullOrEmpty(truckTextLeft) ? string.Empty : ("\n" + truckTextLeft));
                         }).OnComplete(() => {
@@ -643,7 +643,7 @@ public class FightController : MonoBehaviour {
                         delayLeft += 0.8f / speed;
                         var truck = Instantiate<Text>(feel1Truck, fightRole1.transform);
                         truck.transform.DOLocalMoveY(500, 0.8f / speed).SetEase(Ease.OutQuint).SetDelay(delayLeft).OnStart(() => {
-                            truckTextLeft = Consts.TEXT_RICH_COLOR(Utils.ShowFeel(2, playerRecord.Role), "#DAA520");
+                            truckTextLeft = Consts.TEXT_RICH_COLOR(Utils.ShowFeel(2, playerRecord.Role), Consts.COLOR_GOLDEN);
                             truck.text = truckTextLeft;
                             destTextLeft += (string.IsNullOrEmpty(truckTextLeft) ? string.Empty : ("\n" + truckTextLeft));
                         }).OnComplete(() => {
@@ -655,7 +655,7 @@ public class FightController : MonoBehaviour {
                         delayLeft += 0.8f / speed;
                         var truck = Instantiate<Text>(feel1Truck, fightRole1.transform);
                         truck.transform.DOLocalMoveY(-200, 1.2f / speed).SetEase(Ease.OutQuint).SetDelay(delayLeft).OnStart(() => {
-                            truckTextLeft = Consts.TEXT_RICH_COLOR("小宇宙爆发率:" + playerRecord.BfExtra, "#0000FF");
+                            truckTextLeft = Consts.TEXT_RICH_COLOR("小宇宙爆发率:" + playerRecord.BfExtra, Consts.COLOR_BLUE);
                             truck.text = truckTextLeft;
                         }).OnComplete(() => {
                             GameObject.Destroy(truck.gameObject);
@@ -668,7 +668,7 @@ public class FightController : MonoBehaviour {
                         delayRight += 0.8f / speed;
                         var truck = Instantiate<Text>(feel2Truck, fightRole2.transform);
                         truck.transform.DOLocalMoveY(500, 0.8f / speed).SetEase(Ease.OutQuint).SetDelay(delayRight).OnStart(() => {
-                            truckTextRight = Consts.TEXT_RICH_COLOR(Utils.ShowFeel(0, enemyRecord.Role), "#008B8B");
+                            truckTextRight = Consts.TEXT_RICH_COLOR(Utils.ShowFeel(0, enemyRecord.Role), Consts.COLOR_BRONZE);
                             truck.text = truckTextRight;
                             destTextRight += (string.IsNullOrEmpty(truckTextRight) ? string.Empty : ("\n" + truckTextRight));
                         }).OnComplete(() => {
@@ -680,7 +680,7 @@ public class FightController : MonoBehaviour {
                         delayRight += 0.8f / speed;
                         var truck = Instantiate<Text>(feel2Truck, fightRole2.transform);
                         truck.transform.DOLocalMoveY(500, 0.8f / speed).SetEase(Ease.OutQuint).SetDelay(delayRight).OnStart(() => {
-                            truckTextRight = Consts.TEXT_RICH_COLOR(Utils.ShowFeel(1, enemyRecord.Role), "#C0C0C0");
+                            truckTextRight = Consts.TEXT_RICH_COLOR(Utils.ShowFeel(1, enemyRecord.Role), Consts.COLOR_SILVER);
                             truck.text = truckTextRight;
                             destTextRight += (string.IsNullOrEmpty(truckTextRight) ? string.Empty : ("\n" + truckTextRight));
                         }).OnComplete(() => {
@@ -692,7 +692,7 @@ public class FightController : MonoBehaviour {
                         delayRight += 0.8f / speed;
                         var truck = Instantiate<Text>(feel2Truck, fightRole2.transform);
                         truck.transform.DOLocalMoveY(500, 0.8f / speed).SetEase(Ease.OutQuint).SetDelay(delayRight).OnStart(() => {
-                            truckTextRight = Consts.TEXT_RICH_COLOR(Utils.ShowFeel(2, enemyRecord.Role), "#DAA520");
+                            truckTextRight = Consts.TEXT_RICH_COLOR(Utils.ShowFeel(2, enemyRecord.Role), Consts.COLOR_GOLDEN);
                             truck.text = truckTextRight;
                             destTextRight += (string.IsNullOrEmpty(truckTextRight) ? string.Empty : ("\n" + truckTextRight));
                         }).OnComplete(() => {
@@ -704,7 +704,7 @@ public class FightController : MonoBehaviour {
                         delayRight += 0.8f / speed;
                         var truck = Instantiate<Text>(feel2Truck, fightRole2.transform);
                         truck.transform.DOLocalMoveY(-200, 1.2f / speed).SetEase(Ease.OutQuint).SetDelay(delayRight).OnStart(() => {
-                            truckTextRight = Consts.TEXT_RICH_COLOR("小宇宙爆发率:" + enemyRecord.BfExtra, "#0000FF");
+                            truckTextRight = Consts.TEXT_RICH_COLOR("小宇宙爆发率:" + enemyRecord.BfExtra, Consts.COLOR_BLUE);
                             truck.text = truckTextRight;
                         }).OnComplete(() => {
                             GameObject.Destroy(truck.gameObject);

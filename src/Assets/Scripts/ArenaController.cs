@@ -54,7 +54,7 @@ public class ArenaController : MonoBehaviour {
 
             GameObject go;
             if(parent.childCount <= childSize){
-                go = GameObject.Instantiate(arenaPre,parent) as GameObject;
+                go = GameObject.Instantiate(arenaPre,parent);
                 go.name = childSize + "";
             }else{
                 go = parent.GetChild(childSize).gameObject;

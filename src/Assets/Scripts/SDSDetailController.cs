@@ -76,8 +76,8 @@ public class SDSDetailController : MonoBehaviour
 		this.lv.value = role.Exp;
 		this.lv_num.text = "LV " + role.Lv;
 		int[] array = Data.RoleData(role, null, null, false);
-		this.damage.text = string.Format("{0}最小值{1} 最大值 {2}", Consts.TEXT_RICH_COLOR("战斗力:", "#FF0000"), array[0] + string.Empty, array[1] + string.Empty);
-		this.xyz.text = string.Format("{0}{1}% 爆 {2}%伤", Consts.TEXT_RICH_COLOR("小宇宙:", "#FF0000"), (array[2] / 10f).ToString("0.0"), (array[3] / 10f).ToString("0.0"));
+		this.damage.text = string.Format("{0}最小值{1} 最大值 {2}", Consts.TEXT_RICH_COLOR("战斗力:", Consts.COLOR_RED), array[0] + string.Empty, array[1] + string.Empty);
+		this.xyz.text = string.Format("{0}{1}% 爆 {2}%伤", Consts.TEXT_RICH_COLOR("小宇宙:", Consts.COLOR_RED), (array[2] / 10f).ToString("0.0"), (array[3] / 10f).ToString("0.0"));
 		this.description.text = role.Detail;
 		this.quality.text = "卡牌品质 " + role.Quality_curr;
 		string clothText = string.Format("{0}{1}", Utils.getTitle(role.Cloth_content), Utils.getContent(role.Cloth_content));
@@ -107,38 +107,38 @@ public class SDSDetailController : MonoBehaviour
 			{
 				if (sy.Equipe == this.tempRole.Equipe)
 				{
-					clothText = Consts.TEXT_RICH_COLOR(clothText, "#FF0000");
+					clothText = Consts.TEXT_RICH_COLOR(clothText, Consts.COLOR_RED);
 					break;
 				}
 			}
 			if (Data.IsPartMatch1(this.tempRole))
 			{
-				part1Text = Consts.TEXT_RICH_COLOR(part1Text, "#FF0000");
+				part1Text = Consts.TEXT_RICH_COLOR(part1Text, Consts.COLOR_RED);
 			}
 			if (Data.IsPartMatch2(this.tempRole))
 			{
-				part2Text = Consts.TEXT_RICH_COLOR(part2Text, "#FF0000");
+				part2Text = Consts.TEXT_RICH_COLOR(part2Text, Consts.COLOR_RED);
 			}
 		}
 		if (this.tempRole.Star > 0 && this.tempRole.Feel_6_rate > 0)
 		{
-			feel6Text = Consts.TEXT_RICH_COLOR(Utils.ParseFeel(0, this.tempRole.Feel_6_rate, this.tempRole.Feel_6_who, this.tempRole.Feel_6_what, this.tempRole.Feel_6_how), "#008B8B");
+			feel6Text = Consts.TEXT_RICH_COLOR(Utils.ParseFeel(0, this.tempRole.Feel_6_rate, this.tempRole.Feel_6_who, this.tempRole.Feel_6_what, this.tempRole.Feel_6_how), Consts.COLOR_BRONZE);
 		}
 		if (this.tempRole.Star > 1 && this.tempRole.Feel_7_rate > 0)
 		{
-			feel7Text = Consts.TEXT_RICH_COLOR(Utils.ParseFeel(1, this.tempRole.Feel_7_rate, this.tempRole.Feel_7_who, this.tempRole.Feel_7_what, this.tempRole.Feel_7_how), "#C0C0C0");
+			feel7Text = Consts.TEXT_RICH_COLOR(Utils.ParseFeel(1, this.tempRole.Feel_7_rate, this.tempRole.Feel_7_who, this.tempRole.Feel_7_what, this.tempRole.Feel_7_how), Consts.COLOR_SILVER);
 		}
 		if (this.tempRole.Star > 2 && this.tempRole.Feel_8_rate > 0)
 		{
-			feel8Text = Consts.TEXT_RICH_COLOR(Utils.ParseFeel(2, this.tempRole.Feel_8_rate, this.tempRole.Feel_8_who, this.tempRole.Feel_8_what, this.tempRole.Feel_8_how), "#DAA520");
+			feel8Text = Consts.TEXT_RICH_COLOR(Utils.ParseFeel(2, this.tempRole.Feel_8_rate, this.tempRole.Feel_8_who, this.tempRole.Feel_8_what, this.tempRole.Feel_8_how), Consts.COLOR_GOLDEN);
 		}
 		if (this.tempRole.Star > 3 && this.tempRole.Type > 2)
 		{
-			feel9Text = Consts.TEXT_RICH_COLOR("【第九感】必杀技爆发率提高3倍", "#9370DB");
+			feel9Text = Consts.TEXT_RICH_COLOR("【第九感】必杀技爆发率提高3倍", Consts.COLOR_PURPLE);
 		}
 		if (this.tempRole.Star > 4 && this.tempRole.Type > 2)
 		{
-			awakeText = Consts.TEXT_RICH_COLOR("【圣衣觉醒】人物和圣衣战力各提升50%", "#FF0000");
+			awakeText = Consts.TEXT_RICH_COLOR("【圣衣觉醒】人物和圣衣战力各提升50%", Consts.COLOR_RED);
 		}
 		this.extra.text = ((!string.IsNullOrEmpty(clothText)) ? (clothText + "\n") : string.Empty) + ((!string.IsNullOrEmpty(skillText)) ? (skillText + "\n") : string.Empty) + ((!string.IsNullOrEmpty(part1Text)) ? (part1Text + "\n") : string.Empty) + ((!string.IsNullOrEmpty(part2Text)) ? (part2Text + "\n") : string.Empty) + ((!string.IsNullOrEmpty(feel6Text)) ? (feel6Text + "\n") : string.Empty) + ((!string.IsNullOrEmpty(feel7Text)) ? (feel7Text + "\n") : string.Empty) + ((!string.IsNullOrEmpty(feel8Text)) ? (feel8Text + "\n") : string.Empty) + ((!string.IsNullOrEmpty(feel9Text)) ? (feel9Text + "\n") : string.Empty) + ((!string.IsNullOrEmpty(awakeText)) ? awakeText : string.Empty);
 		this.coin.text = role.Coin_now + string.Empty;

@@ -98,7 +98,7 @@ public class SYDetailController : MonoBehaviour
         lv.maxValue = sy.Lv * sy.Lv * 20;
         lv.value = sy.Exp;
         lv_num.text = "LV " + sy.Lv;
-        damage.text = string.Format(Consts.TEXT_RICH_COLOR("战斗力:", "#FF0000") + Data.SyDamage(sy) + "");
+        damage.text = string.Format(Consts.TEXT_RICH_COLOR("战斗力:", Consts.COLOR_RED) + Data.SyDamage(sy) + "");
         extra.text = sy.Content;
         quality.text = "卡牌品质 " + sy.Quality_curr;
         if (string.IsNullOrEmpty(sy.Content))
@@ -107,7 +107,7 @@ public class SYDetailController : MonoBehaviour
         }
         else
         {
-            extra.text = string.Format(Consts.TEXT_RICH_COLOR(Utils.getTitle(sy.Content), "#FF0000") + Utils.getContent(sy.Content));
+            extra.text = string.Format(Consts.TEXT_RICH_COLOR(Utils.getTitle(sy.Content), Consts.COLOR_RED) + Utils.getContent(sy.Content));
         }
         coin.text = sy.Coin_now + "";
         exp.text = sy.Exp_now + "";

@@ -119,8 +119,8 @@ public class SdsUpdateController : MonoBehaviour
         lv.text = "LV " + role.Lv;
         cost.text = "0";
         int[] d = Data.RoleData(role, null, null, true);
-        damage.text = string.Format("{0} {1} - {2}", Consts.TEXT_RICH_COLOR("战斗力:", "#FF0000"), d[0] + "", d[1] + "");
-        xyz.text = string.Format("{0}{1}% 爆 {2}%伤", Consts.TEXT_RICH_COLOR("小宇宙:", "#FF0000"), (d[2] / 10f).ToString("0.0"), (d[3] / 10f).ToString("0.0"));
+        damage.text = string.Format("{0} {1} - {2}", Consts.TEXT_RICH_COLOR("战斗力:", Consts.COLOR_RED), d[0] + "", d[1] + "");
+        xyz.text = string.Format("{0}{1}% 爆 {2}%伤", Consts.TEXT_RICH_COLOR("小宇宙:", Consts.COLOR_RED), (d[2] / 10f).ToString("0.0"), (d[3] / 10f).ToString("0.0"));
         quality_curr.text = "卡牌品质 " + role.Quality_curr;
         quality_max.text = "最高品质 " + role.Quality_max;
         if (role.Quality_curr == role.Quality_max)
@@ -427,8 +427,8 @@ public class SdsUpdateController : MonoBehaviour
         BeanRole temp = (BeanRole)Tools.CloneObject(role);
         temp.Lv = lvUp;
         int[] d = Data.RoleData(temp, null, null, true);
-        damage.text = string.Format("{0} {1} - {2}", Consts.TEXT_RICH_COLOR("战斗力:", "#FF0000"), d[0] + "", d[1] + "");
-        xyz.text = string.Format("{0}{1}% 爆 {2}%伤", Consts.TEXT_RICH_COLOR("小宇宙:", "#FF0000"), (d[2] / 10f).ToString("0.0"), (d[3] / 10f).ToString("0.0"));
+        damage.text = string.Format("{0} {1} - {2}", Consts.TEXT_RICH_COLOR("战斗力:", Consts.COLOR_RED), d[0] + "", d[1] + "");
+        xyz.text = string.Format("{0}{1}% 爆 {2}%伤", Consts.TEXT_RICH_COLOR("小宇宙:", Consts.COLOR_RED), (d[2] / 10f).ToString("0.0"), (d[3] / 10f).ToString("0.0"));
     }
 
     IEnumerator RefreshView()

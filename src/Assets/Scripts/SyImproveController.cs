@@ -80,7 +80,7 @@ public class SyImproveController : MonoBehaviour
         lv.text = "LV " + sy.Lv;
         exp.maxValue = Data.Exp2Up(sy.Lv, sy.Type);
         exp.value = sy.Exp;
-        damage.text = string.Format("{0}{1}", Consts.TEXT_RICH_COLOR("战斗力：", "#FFFFFF"), Data.SyDamage(sy) + "");
+        damage.text = string.Format("{0}{1}", Consts.TEXT_RICH_COLOR("战斗力：", Consts.COLOR_WHITE), Data.SyDamage(sy) + "");
         role_bg.sprite = Utils.LoadSprite(Consts.CARD_FACE_BG(sy.Type));
         role_border.sprite = Utils.LoadSprite(Consts.CARD_FACE_BG_0(sy.Type));
         role_face.sprite = Utils.LoadSprite(Consts.CARD_SY(sy.Id));
@@ -101,11 +101,11 @@ public class SyImproveController : MonoBehaviour
         paramUp.text = sy.Star == 5 ? string.Empty : string.Format("【+基础属性】 战斗力+{0}%", (15 + sy.Type + sy.Star));
         if (sy.Type == 4 && sy.Star < 3)
         {
-            improveCost.text = string.Format("{0}星 {1} ×1张", sy.Star + 1, Consts.TEXT_RICH_COLOR("任意黄金圣衣", "#FFFF00"));
+            improveCost.text = string.Format("{0}星 {1} ×1张", sy.Star + 1, Consts.TEXT_RICH_COLOR("任意黄金圣衣", Consts.COLOR_YELLOW));
         }
         else
         {
-            improveCost.text = sy.Star == 5 ? string.Empty : string.Format("{0}星 {1} ×1张", sy.Star, Consts.TEXT_RICH_COLOR(sy.Name, "#FFFF00"));
+            improveCost.text = sy.Star == 5 ? string.Empty : string.Format("{0}星 {1} ×1张", sy.Star, Consts.TEXT_RICH_COLOR(sy.Name, Consts.COLOR_YELLOW));
         }
 
         costBg.sprite = Utils.LoadSprite(Consts.CARD2_FACE_BG(sy.Type));

@@ -55,7 +55,7 @@ public class QhsDetailController : MonoBehaviour
         qhs_bg.sprite = Utils.LoadSprite(Consts.CARD_BG(qhs.Type));
         qhs_border.sprite = Utils.LoadSprite(Consts.CARD_BG_0(qhs.Type));
         qhs_face.sprite = Utils.LoadSprite(Consts.CARD_QHS_FACE(qhs.Id));
-        damage.text = string.Format("{0}{1}提高{2}%", Consts.TEXT_RICH_COLOR("提升效果：", "#FF0000"), Consts.type_qhs[qhs.Target], qhs.Rate);
+        damage.text = string.Format("{0}{1}提高{2}%", Consts.TEXT_RICH_COLOR("提升效果：", Consts.COLOR_RED), Consts.type_qhs[qhs.Target], qhs.Rate);
         coin.text = Data.CoinsQhs(qhs.Id) + string.Empty;
 
         switch (route)

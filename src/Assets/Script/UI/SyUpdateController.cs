@@ -88,7 +88,7 @@ public class SyUpdateController : MonoBehaviour
         lv.text = "LV " + sy.Lv;
         tempLv = sy.Lv;
         expSum = sy.Exp;
-        damage.text = string.Format("{0} {1}", Consts.TEXT_RICH_COLOR("战斗力:", "#FF0000"), Data.SyDamage(sy) + string.Empty);
+        damage.text = string.Format("{0} {1}", Consts.TEXT_RICH_COLOR("战斗力:", Consts.COLOR_RED), Data.SyDamage(sy) + string.Empty);
         quality_curr.text = "卡牌品质 " + sy.Quality_curr;
         quality_max.text = "最高品质 " + sy.Quality_max;
         if(sy.Quality_curr==sy.Quality_max){
@@ -380,7 +380,7 @@ public class SyUpdateController : MonoBehaviour
         BeanSy nsy = (BeanSy)Tools.CloneObject(sy);
         nsy.Lv = lvUp;
         int sum = Data.SyDamage(nsy);
-        damage.text = string.Format("{0} {1}", Consts.TEXT_RICH_COLOR("战斗力:", "#FF0000"), sum + string.Empty);
+        damage.text = string.Format("{0} {1}", Consts.TEXT_RICH_COLOR("战斗力:", Consts.COLOR_RED), sum + string.Empty);
     }
 
     private IEnumerator RefreshView()

@@ -128,11 +128,11 @@ public class BeanCardTeamItem : MonoBehaviour
                 {
                     if (sy.Match > 0)//装备法宝的匹配
                     {
-                        matchSY = Consts.TEXT_RICH_COLOR(sy.Content, "#FF0000");
+                        matchSY = Consts.TEXT_RICH_COLOR(sy.Content, Consts.COLOR_RED);
                     }
                     else//服饰的法宝匹配
                     {
-                        matchSY = Consts.TEXT_RICH_COLOR(role.Cloth_content, "#FF0000");
+                        matchSY = Consts.TEXT_RICH_COLOR(role.Cloth_content, Consts.COLOR_RED);
                     }
                 }
                 else {
@@ -142,7 +142,7 @@ public class BeanCardTeamItem : MonoBehaviour
                 string partW1;
                 if (Data.IsPartMatch1(role))
                 {
-                    partW1 = Consts.TEXT_RICH_COLOR(Utils.getTitle(role.Part_what_1), "#FF0000");
+                    partW1 = Consts.TEXT_RICH_COLOR(Utils.getTitle(role.Part_what_1), Consts.COLOR_RED);
                 }
                 else
                 {
@@ -152,7 +152,7 @@ public class BeanCardTeamItem : MonoBehaviour
                 string partW2;
                 if (Data.IsPartMatch2(role))
                 {
-                    partW2 = Consts.TEXT_RICH_COLOR(Utils.getTitle(role.Part_what_2), "#FF0000");
+                    partW2 = Consts.TEXT_RICH_COLOR(Utils.getTitle(role.Part_what_2), Consts.COLOR_RED);
                 }
                 else
                 {

@@ -103,11 +103,11 @@ public class SdsImproveController : MonoBehaviour {
     	exp.maxValue = Data.Exp2Up (role.Lv, role.Type);
     	exp.value = role.Exp;
     	damage.text = string.Format ("{0} {1} - {2}", 
-    	                             Consts.TEXT_RICH_COLOR ("战斗力:", "#FF0000"),
+    	                             Consts.TEXT_RICH_COLOR ("战斗力:", Consts.COLOR_RED),
     	                             soulParam [0] + string.Empty,
     	                             soulParam [1] + string.Empty);
     	xyz.text = string.Format ("{0}{1}% 爆 {2}%伤", 
-    	                          Consts.TEXT_RICH_COLOR ("小宇宙:", "#FF0000"),
+    	                          Consts.TEXT_RICH_COLOR ("小宇宙:", Consts.COLOR_RED),
     	                          (soulParam [2]/10f).ToString ("0.0"),
     	                          (soulParam [3]/10f).ToString ("0.0"));
 
@@ -163,9 +163,9 @@ public class SdsImproveController : MonoBehaviour {
     	levelTop.text = role.Star == 5 ? "卡牌已升至最高阶" : string.Format ("【等级突破】 等级上限增加至{0}级", 70 + role.Star * 10);
     	paramUp.text = role.Star == 5 ? string.Empty : string.Format ("【+基础属性】 战斗力+{0}%，爆发率+{1}%，爆发伤害+{2}%", (15 + role.Type * role.Star), (5 + role.Type * role.Star), (10 + role.Type * role.Star));
     	if(role.Type == 4 && role.Star < 3){
-    		improveCost.text = string.Format ("{0}星 {1} ×1张", role.Star + 1, Consts.TEXT_RICH_COLOR ("任意黄金卡牌", "#FFFF00"));
+    		improveCost.text = string.Format ("{0}星 {1} ×1张", role.Star + 1, Consts.TEXT_RICH_COLOR ("任意黄金卡牌", Consts.COLOR_YELLOW));
     	}else{
-    		improveCost.text = role.Star == 5 ? string.Empty : string.Format ("{0}星 {1} ×1张", role.Star, Consts.TEXT_RICH_COLOR (role.Name, "#FFFF00"));
+    		improveCost.text = role.Star == 5 ? string.Empty : string.Format ("{0}星 {1} ×1张", role.Star, Consts.TEXT_RICH_COLOR (role.Name, Consts.COLOR_YELLOW));
     	}
     	costBg.sprite = Utils.LoadSprite (Consts.CARD2_FACE_BG (role.Type));
     	if (ImproveChoose == null) {
@@ -181,9 +181,9 @@ public class SdsImproveController : MonoBehaviour {
     	effect_next.text = role.Skill_lv == 5 ? string.Empty : string.Format ("{0}级（升级后）发动率{1}%，伤害率{2}%", 
     	                                                                      role.Skill_lv + 1, Consts.skill_rate [role.Skill_lv + 1], Data.SkillUp (role.Skill_lv + 1, role.Type)); 
     	if (role.Type == 4) {
-    		skillCost.text = string.Format ("{0}星{1} ×1张", role.Skill_lv, Consts.TEXT_RICH_COLOR ("任意黄金卡牌", "#FFFF00"));
+    		skillCost.text = string.Format ("{0}星{1} ×1张", role.Skill_lv, Consts.TEXT_RICH_COLOR ("任意黄金卡牌", Consts.COLOR_YELLOW));
     	} else {
-    		skillCost.text = string.Format ("{0}星{1} ×1张", role.Skill_lv - 1, Consts.TEXT_RICH_COLOR ("相同卡牌", "#FFFF00"));
+    		skillCost.text = string.Format ("{0}星{1} ×1张", role.Skill_lv - 1, Consts.TEXT_RICH_COLOR ("相同卡牌", Consts.COLOR_YELLOW));
     	}
     	skillCostBg.sprite = Utils.LoadSprite (Consts.CARD2_FACE_BG (role.Type));
     	if (SkillChoose == null) {
