@@ -104,7 +104,7 @@ public class FightMissionItem : MonoBehaviour
         if (onItemClick != null)
         {
             MyArgs arg = new MyArgs();
-            arg.arg1 = position; ;
+            arg.arg1 = position;
             arg.arg2 = type;
             onItemClick(this, arg);
         }

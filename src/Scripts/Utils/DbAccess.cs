@@ -36,12 +36,11 @@ public class DbAccess
 		}
 		catch (Exception ex)
 		{
-			string text = ex.ToString();
 			if (this.dbConnection != null)
 			{
 				this.dbConnection.Close();
 			}
-			Debug.Log(text);
+			Debug.Log(ex.ToString());
 		}
 	}
 
